@@ -1,0 +1,39 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Base for pooled effects; ResetMe passes down to direct children with their own reseter.
+/// </summary>
+public abstract class BaseEffectReseter : MonoBehaviour
+{
+	private EffectManager.EffectList m_myEffect;
+	public EffectManager.EffectList myEffect { get { return this.m_myEffect; } set { this.m_myEffect = value; } }
+
+	private BaseEffectReseter[] m_allOfThem = null;
+
+	protected virtual void Start ()
+	{
+		List<BaseEffectReseter> tmp = new List<BaseEffectReseter>();
+		this.m_allOfThem = null;
+
+		// Only direct children are gathered; deeper ones are reached through their parent's
+		// ResetMe.
+		for (int i = 0; i < this.transform.childCount; i++)
+		{
+			BaseEffectReseter component = this.transform.GetChild(i).GetComponent<BaseEffectReseter>();
+
+			if (component != null)
+				tmp.Add(component);
+		}
+
+		if (tmp.Count > 0)
+			this.m_allOfThem = tmp.ToArray();
+	}
+
+	public virtual void ResetMe ()
+	{
+		if (this.m_allOfThem != null)
+			for (int i = 0; i < this.m_allOfThem.Length; i++)
+				this.m_allOfThem[i].ResetMe();
+	}
+}

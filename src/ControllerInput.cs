@@ -1,0 +1,180 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+public class ControllerInput : MonoBehaviour 
+{
+	/// <summary>
+	/// One entry per active finger; indices shift when an entry is removed.
+	/// </summary>
+	private List<Click> m_listClicks;
+
+	private class Click
+	{
+		public int FingerID = 0;
+		public Vector2 Position = Vector2.zero;
+		public GameObject GO = null;
+
+		public Click(int touchID)
+		{
+			FingerID = touchID;
+			Position = Vector2.zero;
+			GO = null;
+		}
+	}
+
+	private UIWidget m_lastWidget = null;
+
+	/**
+	 * Unity Methods
+	 */ 
+	void Start() 
+	{
+		m_listClicks = new List<Click>();
+	}
+
+	/**
+	 * Own Methods
+	 */ 
+
+	private float m_dX = 0;
+	/// <summary>
+	/// Running sums of every finger's current direction, changed only by the deltas in
+	/// changePosition and resetClick.
+	/// </summary>
+	private float m_dY = 0;
+
+	private void updateController()
+	{
+		// Each axis is clamped to -1..1, since two fingers can push the sum to 2.
+		float dX = Mathf.Abs(m_dX) > 1 ? Mathf.Sign(m_dX) : m_dX;
+		float dY = Mathf.Abs(m_dY) > 1 ? Mathf.Sign(m_dY) : m_dY;
+		BaseManager<PlayerManager>.Instance.SetController(dX, dY);
+	}
+
+	/**
+	 * Unity Methods
+	 */ 
+	void Update() 
+	{
+		int tNum = Input.touchCount;
+
+		// Without diagonals only the first touch is read, so a second finger cannot add a second
+		// axis.
+		if (!CGlobals.ControlsAllowDiagonal)
+		{
+			if (tNum > 1)
+			{
+				tNum = 1;
+			}
+		}
+
+		for (int i = 0; i < tNum; i++)
+		{
+			Touch touch = Input.GetTouch(i);
+			int ID = getClickID(touch.fingerId);
+
+			if (touch.phase == TouchPhase.Began)
+			{
+				resetClick(ID);
+			}
+			else if(touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled)
+			{
+				resetClick(ID);
+				// The finger's direction is subtracted before its entry is removed, so the sums
+				// stay correct.
+				m_listClicks.RemoveAt(ID);
+			}
+			else if(touch.phase == TouchPhase.Moved)
+			{
+				RaycastHit hit;
+				bool didHit = UICamera.Raycast(touch.position, out hit);
+			
+				if (didHit && hit.collider.gameObject != null)
+				{
+					ControllerButton button = hit.collider.gameObject.GetComponent<ControllerButton>();
+
+					if(button != null)
+					{
+						m_listClicks[ID].GO = hit.collider.gameObject;
+
+						if(button.needPerfectHit())
+						{
+							// Caches the widget for its size; this is only refreshed when there
+							// was none before.
+							if (m_lastWidget == null || hit.collider.gameObject != m_listClicks[ID].GO)
+							{
+								m_lastWidget = m_listClicks[ID].GO.GetComponent<UIWidget>();
+							}
+
+							Vector2 k = m_listClicks[ID].GO.transform.InverseTransformPoint(hit.point);
+							// Scales the local hit point to roughly -1..1 of the widget's
+							// half-size, the range getDirection expects.
+							k = new Vector2(2 * k.x /  m_lastWidget.width, 2 * k.y / m_lastWidget.height);
+							changePosition(ID, button.getDirection(k));
+						}
+						else
+						{
+							changePosition(ID, button.Direction);
+						}
+					}
+					else
+					{
+						resetClick(ID);
+					}
+				}
+				else
+				{
+					resetClick(ID);
+				}
+			}
+		}
+
+		// Sent every frame, even with no touches, so a released finger stops the player.
+		updateController();
+	}
+
+	/**
+	 * Helper Methods 
+	 */ 
+
+	private int getClickID(int id)
+	{
+		for (int i = 0; i < m_listClicks.Count; i++)
+		{
+			if (m_listClicks[i].FingerID == id)
+			{
+				return i;
+			}
+		}
+
+		m_listClicks.Add(new Click(id));
+		return m_listClicks.Count - 1;
+	}
+
+	/// <summary>
+	/// Subtracts this finger's share from the sums before zeroing it.
+	/// </summary>
+	private void resetClick(int id)
+	{
+		m_listClicks[id].GO = null;
+		m_dX -= m_listClicks[id].Position.x;
+		m_dY -= m_listClicks[id].Position.y;
+
+		m_listClicks[id].Position = Vector2.zero;
+	}
+
+	/// <summary>
+	/// Replaces this finger's share with the new direction without recounting the other fingers.
+	/// </summary>
+	private void changePosition(int id, Vector2 newpos)
+	{
+		m_dX -= m_listClicks[id].Position.x;
+		m_dY -= m_listClicks[id].Position.y;
+
+		m_listClicks[id].Position = newpos;
+
+		m_dX += m_listClicks[id].Position.x;
+		m_dY += m_listClicks[id].Position.y;
+	}
+
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Singleton with no members of its own.
+/// </summary>
+public class DebugManager : BaseManager<DebugManager> {
+
+}
