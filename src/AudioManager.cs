@@ -142,7 +142,7 @@ public class AudioManager : BaseManager<AudioManager> {
 	}
 
 	// can be called more than once
-	public void PlaySound(AudioFile af, float volume) {
+	public void PlaySound(AudioFile af, float volume = 1.0f) {
 		if(SoundMuted) { 
 			return;
 		}

@@ -521,7 +521,7 @@ public static class CUtils
     #endregion
 
 
-    public static String Format(string format, params object[] args)
+    public static String Format(this string format, params object[] args)
     {
         if (m_cultureInfo == null)
         {

@@ -165,7 +165,7 @@ public class GameManager : BaseManager<GameManager>
 		BaseManager<TrackingManager>.Instance.enableLogging();
 	}
 
-	public void addCoins(int value, float delay)
+	public void addCoins(int value, float delay = 0f)
 	{
 		if (value <= 0)
 		{
@@ -175,7 +175,7 @@ public class GameManager : BaseManager<GameManager>
 		BaseManager<TimeManager>.Instance.addTimedCall(new Action(this.flushCoinBuffer), delay, true);
 	}
 
-	public bool remCoins(int value, float delay)
+	public bool remCoins(int value, float delay = 0f)
 	{
 		if (value < 0)
 		{

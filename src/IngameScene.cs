@@ -438,7 +438,7 @@ public class IngameScene : BaseLogic
 			//only save highscore if it's higher
 			int symbolsToSave = BaseManager<RoomManager>.Instance.CollectedSymbols;
 			if (symbolsToSave > ws.getCollectedFruits(m_levelID))
-				ws.setCollectedFruits(m_levelID, symbolsToSave);
+				ws.setCollectedFruits(m_levelID, (byte)symbolsToSave);
 			
 			BaseManager<AchievementManager>.Instance.addFruits(BaseManager<RoomManager>.Instance.CollectedSymbols);
 			
@@ -764,6 +764,6 @@ public class IngameScene : BaseLogic
 		param.Add("ctr", BaseManager<AchievementManager>.Instance.getLevelPlayed(m_modeID, m_worldID, m_levelID).ToString());
 		param.Add("val", value);
 		param.Add("hva", hvalue);
-		BaseManager<MelbenixXNetworkManager>.Instance.addRequest("lg", param, null);
+		BaseManager<BelvaLioNetworkManager>.Instance.addRequest("lg", param, null);
 	}	
 }

@@ -66,7 +66,7 @@ public class InventoryManager : BaseManager<InventoryManager>
   /// A bundle ID is recorded only once; a repeat purchase returns false and sends no tracking
   /// event.
   /// </summary>
-  public bool BuyBundle(int id, bool track_isFree)
+  public bool BuyBundle(int id, bool track_isFree = false)
   {
     if (hasBoughtBundle(id))
       return false;
@@ -94,7 +94,7 @@ public class InventoryManager : BaseManager<InventoryManager>
     return false;
   }
 
-  public bool AddItem(ShopItemData si, int amount, bool track_isFree)
+  public bool AddItem(ShopItemData si, int amount, bool track_isFree = false)
   {
     bool success = false;
     // Each entry is multiplied by amount; the result is true if at least one entry was added.

@@ -110,7 +110,7 @@ public class LevelListScene : BaseLogic
 			
 			LevelListItem lli = levitem.GetComponent<LevelListItem>();
 			// Locked levels stay disabled even when their id matches the requested selection.
-			lli.MyState = (m_currentWS.isUnlocked(i) ? (m_selLevelID == i ? LevelListItem.EMyState.Selected : LevelListItem.EMyState.Active) : LevelListItem.EMyState.Disabled);
+			lli.MyState = (m_currentWS.isUnlocked(i) ? (m_selLevelID == i ? LevelListItem.EMyState.Selected : LevelListItem.EMyState.Active) : LevelListItem.EMyState.Inactive);
 			
 			lli.setWID(m_worldID);
 			lli.setID((byte) i);

@@ -80,7 +80,7 @@ public class PlayerManager : BaseManager<PlayerManager>
     if (m_thePlayer != null)
       m_thePlayer.position = new Vector3(position.x, position.y, m_thePlayer.position.z);
     // Reached even when the player has not been created, which throws if thePlayer is null.
-    thePlayer.setDirection(PlayerMovement.Direction.Down);
+    thePlayer.setDirection(2);
   }
 
   /// <remarks>

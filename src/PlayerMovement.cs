@@ -318,7 +318,7 @@ public class PlayerMovement : MonoBehaviour {
 	/// </summary>
 	private bool isInvulnerable(DieType type) {
 
-    if(BaseManager<PlayerManager>.Instance.CurItem == InventoryManager.ItemList.None)
+    if(BaseManager<PlayerManager>.Instance.CurItem == InventoryManager.ItemList._NONE)
       return false;
     
     bool hasCrane = false;

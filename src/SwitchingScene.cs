@@ -94,7 +94,7 @@ public class SwitchingScene : BaseLogic {
 				BaseManager<SceneManager>.Instance.RemoveScene(ACT_SCENE);
 
 				// Every scene is told the switch finished only after this overlay is gone.
-				BaseManager<SceneManager>.Instance.RaiseFunctionOnAllScenes("SwitchedScene", m_nextScene);
+				BaseManager<SceneManager>.Instance.RaiseFunctionOnAllScenes("OnSwitched", m_nextScene);
 			}
 		}
 

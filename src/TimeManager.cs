@@ -41,7 +41,7 @@ public class TimeManager : BaseManager<TimeManager>
     {
     }
 
-    public void addTimedCall(Action target, float time, bool unaffected)
+    public void addTimedCall(Action target, float time, bool unaffected = true)
     {
         addTimedCall(target, time, unaffected, string.Empty);
     }
