@@ -2,6 +2,8 @@
 // name with any extension, audio clips from (empty) placeholder files, game objects from prefab
 // text files, one line per object, two spaces of indent per child level:
 //   Name [Tag] : Component, Component(field=value, field=value)
+// A field holds a number, string, bool or enum name; a field of an object type names an object
+// of the same prefab.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -60,12 +62,13 @@ namespace UnityEngine
 			if (!File.Exists(file))
 				return null;
 			List<GameObject> levels = new List<GameObject>();
+			List<KeyValuePair<Action<Object>, string>> references = new List<KeyValuePair<Action<Object>, string>>();
 			foreach (string raw in File.ReadAllLines(file))
 			{
 				if (raw.Trim().Length == 0)
 					continue;
 				int depth = (raw.Length - raw.TrimStart(' ').Length) / 2;
-				GameObject go = ParseLine(raw.Trim());
+				GameObject go = ParseLine(raw.Trim(), references);
 				if (depth > 0)
 					go.transform.SetParentRaw(levels[depth - 1].transform);
 				if (levels.Count > depth)
@@ -74,11 +77,18 @@ namespace UnityEngine
 				if (prefab == null)
 					prefab = go;
 			}
+			foreach (KeyValuePair<Action<Object>, string> reference in references)
+			{
+				Transform target = reference.Value == prefab.name ? prefab.transform : prefab.transform.FindChild(reference.Value);
+				if (target == null)
+					throw new InvalidDataException("Prefab " + path + " names no object " + reference.Value);
+				reference.Key(target.gameObject);
+			}
 			s_prefabs[path] = prefab;
 			return prefab;
 		}
 
-		private static GameObject ParseLine(string line)
+		private static GameObject ParseLine(string line, List<KeyValuePair<Action<Object>, string>> references)
 		{
 			string head = line;
 			string comps = string.Empty;
@@ -99,7 +109,7 @@ namespace UnityEngine
 			if (tag != null)
 				go.tag = tag;
 			foreach (string comp in SplitComponents(comps))
-				AddParsedComponent(go, comp);
+				AddParsedComponent(go, comp, references);
 			return go;
 		}
 
@@ -133,7 +143,7 @@ namespace UnityEngine
 			throw new InvalidDataException("Prefab names an unknown component: " + name);
 		}
 
-		private static void AddParsedComponent(GameObject go, string text)
+		private static void AddParsedComponent(GameObject go, string text, List<KeyValuePair<Action<Object>, string>> references)
 		{
 			int paren = text.IndexOf('(');
 			string typeName = paren < 0 ? text : text.Substring(0, paren).Trim();
@@ -148,8 +158,14 @@ namespace UnityEngine
 				if (f == null)
 					throw new InvalidDataException("Prefab sets an unknown field: " + typeName + "." + kv[0]);
 				string value = kv[1].Trim();
-				object v = f.FieldType == typeof(string) ? value : Convert.ChangeType(value, f.FieldType, CultureInfo.InvariantCulture);
-				f.SetValue(c, v);
+				if (f.FieldType == typeof(GameObject))
+					references.Add(new KeyValuePair<Action<Object>, string>(o => f.SetValue(c, o), value));
+				else if (typeof(Component).IsAssignableFrom(f.FieldType))
+					references.Add(new KeyValuePair<Action<Object>, string>(o => f.SetValue(c, ((GameObject)o).GetComponent(f.FieldType)), value));
+				else if (f.FieldType.IsEnum)
+					f.SetValue(c, Enum.Parse(f.FieldType, value));
+				else
+					f.SetValue(c, f.FieldType == typeof(string) ? value : Convert.ChangeType(value, f.FieldType, CultureInfo.InvariantCulture));
 			}
 		}
 	}

@@ -1,0 +1,127 @@
+using System;
+using System.IO;
+using System.Reflection;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Base of the tests: plays the engine. Each test starts from an empty world and no saved profile,
+/// with the game pointed at a game server stand-in of its own.
+/// </summary>
+public abstract class GameTest : IDisposable
+{
+	protected readonly GameServer Server = GameServer.Start();
+
+	protected GameTest()
+	{
+		Environment.SetEnvironmentVariable("GAME_SERVER_ADDRESS", Server.Address);
+		Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), "game-tests-" + Environment.ProcessId));
+		EngineHost.Clear();
+		foreach (string file in Directory.GetFiles(Application.persistentDataPath))
+			File.Delete(file);
+		Localization.language = "English";
+		CUtils.ResetCultureInfo();
+		CGlobals.IsMobile = true;
+		UIButton.current = null;
+		UIInput.current = null;
+	}
+
+	public void Dispose()
+	{
+		EngineHost.Clear();
+		Server.Stop();
+	}
+
+	protected static void Frames(int count, float deltaTime = 0.1f)
+	{
+		for (int i = 0; i < count; i++)
+			EngineHost.RunFrame(deltaTime);
+	}
+
+	/// <summary>Runs frames until the condition holds, giving the network time to answer.</summary>
+	protected static void RunUntil(Func<bool> done, float seconds = 10f)
+	{
+		DateTime end = DateTime.Now.AddSeconds(seconds);
+		while (!done())
+		{
+			Assert.True(DateTime.Now < end, "timed out");
+			EngineHost.RunFrame(0.02f);
+			Thread.Sleep(2);
+		}
+	}
+
+	/// <summary>
+	/// An object holding T, with a child object for each widget or object field T leaves empty, as
+	/// a Unity scene holds them; array fields get three.
+	/// </summary>
+	protected static T Build<T>(string name) where T : Component
+	{
+		GameObject root = new GameObject(name);
+		root.SetActive(false);
+		T logic = root.AddComponent<T>();
+		foreach (FieldInfo f in typeof(T).GetFields(BindingFlags.Instance | BindingFlags.Public))
+		{
+			if (f.GetValue(logic) != null)
+				continue;
+			if (f.FieldType.IsArray && isObject(f.FieldType.GetElementType()))
+			{
+				Array items = Array.CreateInstance(f.FieldType.GetElementType(), 3);
+				for (int i = 0; i < 3; i++)
+					items.SetValue(child(root, f.Name + i, f.FieldType.GetElementType()), i);
+				f.SetValue(logic, items);
+			}
+			else if (isObject(f.FieldType))
+				f.SetValue(logic, child(root, f.Name, f.FieldType));
+		}
+		root.SetActive(true);
+		return logic;
+	}
+
+	/// <summary>The scene's root object, "Scn" and its name, with its logic and widgets.</summary>
+	protected static T Scene<T>(SceneList name) where T : BaseLogic
+	{
+		return Build<T>("Scn" + name);
+	}
+
+	/// <summary>Opens a scene as the game does, with the scene manager finding its root object.</summary>
+	protected static T Open<T>(SceneList name, bool popup = false, SceneParam param = null) where T : BaseLogic
+	{
+		BaseManager<SceneManager>.Instance.AddScene(name, popup, param);
+		T scene = Scene<T>(name);
+		Frames(1);
+		return scene;
+	}
+
+	private static bool isObject(Type t)
+	{
+		return t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t);
+	}
+
+	private static UnityEngine.Object child(GameObject root, string name, Type type)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.parent = root.transform;
+		if (type == typeof(GameObject))
+			return go;
+		return type == typeof(Transform) ? go.transform : go.AddComponent(type);
+	}
+
+	/// <summary>Loads the game's data and saved profile, as the Loading scene starts it.</summary>
+	protected static GameManager StartGame()
+	{
+		BaseManager<CameraManager>.Instance.create();
+		BaseManager<PlayerManager>.Instance.create();
+		GameManager game = BaseManager<GameManager>.Instance;
+		BaseManager<TimeManager>.Instance.launch();
+		Frames(1);
+		return game;
+	}
+
+	protected static bool Loaded(SceneList name)
+	{
+		return BaseManager<SceneManager>.Instance.isSceneLoaded(name);
+	}
+}
