@@ -1,0 +1,73 @@
+using UnityEngine;
+using Xunit;
+
+public class ModeTests : RoomTest
+{
+	[Fact]
+	public void TimeModeTimesTheRunAndKeepsTheBestTime()
+	{
+		GameManager game = StartGame();
+		GameManager.WorldSavestate ws = game.getSavestate(0);
+		ws.setLevelCompleted(0);
+		IngameScene ingame = Ingame("0-0_tm");
+		Assert.False(Loaded(SceneList.PopupHint));
+		Play();
+		Assert.False(Player.CanMove); // 3-2-1-go
+		Assert.Equal(0f, Room.NeededTime);
+		Frames(16);
+		Assert.True(Player.CanMove);
+		float time = Room.NeededTime;
+		Frames(10);
+		Assert.Equal(time + 1f, Room.NeededTime, 3);
+		ingame.gameObject.SendMessage("BtnPause");
+		Frames(10);
+		Assert.Equal(time + 1f, Room.NeededTime, 3);
+		ingame.gameObject.SendMessage("BtnPlay");
+		Frames(10);
+		time = Room.NeededTime;
+		Finish();
+		Assert.Equal(time, ws.getTime(0));
+		Assert.Equal(3, ws.getCollectedClock(0));
+		Assert.Equal(40, game.Coins);
+		Assert.Equal("clock2", Press<PopupTimeModeWinScene>(SceneList.PopupTimeModeWin, "BtnPlayAgain").Clock.spriteName);
+
+		// A slower run earns silver in the popup; the best time and its gold stay.
+		Play();
+		Frames(35, 1f);
+		Finish();
+		Assert.Equal(time, ws.getTime(0));
+		Assert.Equal(3, ws.getCollectedClock(0));
+		Assert.Equal("clock1", Press<PopupTimeModeWinScene>(SceneList.PopupTimeModeWin, "BtnBackToChoice").Clock.spriteName);
+	}
+
+	[Fact]
+	public void HardModeScoresRoomsInARowAndRevivesWithTheLastScore()
+	{
+		GameManager game = StartGame();
+		Ingame("0-7_hm");
+		Play();
+		Collect(2.5f, 3.5f);
+		Collect(3.5f, 3.5f);
+		Finish();
+		// 5000 survived + 2000 for two symbols + 2 x 2 x (1000 + 500 x 7), times 1 + 7 / 4
+		PopupHardModeNextRoomScene next = Press<PopupHardModeNextRoomScene>(SceneList.PopupHardModeNextRoom, "BtnNextRoom");
+		Assert.Equal("068750", next.NewPoints.text);
+		Play();
+		Fall();
+		Frames(30);
+		Inventory.AddItem(InventoryManager.ItemList.Token, 1, true);
+		// Died in room 9: 3333 x 3 for the last room counts, the revive rolls it back.
+		next = Press<PopupHardModeNextRoomScene>(SceneList.PopupHardModeNextRoom, "BtnRevive");
+		Assert.Equal("078749", next.NewPoints.text);
+		Assert.Equal(0, Inventory.getItemInPocket(InventoryManager.ItemList.Token, false));
+		Play();
+		Collect(2.5f, 3.5f);
+		Finish();
+		// 5000 + 3333 + 1000 + 1000 + 500 x 8, times 3
+		Press<PopupHardModeNextRoomScene>(SceneList.PopupHardModeNextRoom, "BtnNextRoom");
+		Assert.Equal(111749, game.getSavestate(0).getHighscore());
+		Assert.Equal(20, game.Coins); // 360 x 111749 / 999999 x 9 / 9 / 2, in fives
+		Assert.True(Loaded(SceneList.PopupReceiveReward));
+		Assert.Equal("111749", Press<PopupHardModeFinishScene>(SceneList.PopupHardModeFinish, "BtnBackToMenu").NewScore.text);
+	}
+}
