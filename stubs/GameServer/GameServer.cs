@@ -86,9 +86,20 @@ public class GameServer
 					answer = new byte[] { 1 };
 				}
 			}
-			context.Response.ContentType = "application/octet-stream";
-			context.Response.OutputStream.Write(answer, 0, answer.Length);
-			context.Response.Close();
+			try
+			{
+				context.Response.ContentType = "application/octet-stream";
+				context.Response.OutputStream.Write(answer, 0, answer.Length);
+				context.Response.Close();
+			}
+			catch (ObjectDisposedException)
+			{
+				return; // stopped while answering: the answer is dropped
+			}
+			catch (HttpListenerException)
+			{
+				return;
+			}
 		}
 	}
 
