@@ -70,4 +70,51 @@ public class ModeTests : RoomTest
 		Assert.True(Loaded(SceneList.PopupReceiveReward));
 		Assert.Equal("111749", Press<PopupHardModeFinishScene>(SceneList.PopupHardModeFinish, "BtnBackToMenu").NewScore.text);
 	}
+
+	[Fact]
+	public void TimePointsAndRewardsFollowTheirBoundaries()
+	{
+		GameManager game = StartGame();
+		WorldData world = game.Worlds[0]; // level 3: bronze 66 s, silver 46 s, gold 31 s
+		Assert.Equal(new byte[] { 3, 2, 2, 1, 1, 0 }, System.Array.ConvertAll(new[] { 31f, 31.01f, 46f, 46.01f, 66f, 66.01f },
+			t => world.getTimePointsByTime(3, t)));
+		GameManager.WorldSavestate ws = game.getSavestate(0);
+		ws.setNeededTime(3, 31f);
+		Assert.Equal(3, ws.getCollectedClock(3));
+		ws.setNeededTime(3, 0f);
+		Assert.Equal(0, ws.getCollectedClock(3));
+
+		// Coins for each new point up to two (35 each on level 3), an item for three, nothing when dead.
+		int coins;
+		InventoryManager.ItemList item;
+		game.calcReward(true, false, 0, 3, 1, out coins, out item);
+		Assert.Equal(35, coins);
+		Assert.Equal(InventoryManager.ItemList._NONE, item);
+		ws.setCollectedFruits(3, 1);
+		game.calcReward(true, false, 0, 3, 3, out coins, out item);
+		Assert.Equal(35, coins);
+		Assert.NotEqual(InventoryManager.ItemList._NONE, item);
+		ws.setCollectedFruits(3, 2);
+		game.calcReward(true, false, 0, 3, 3, out coins, out item);
+		Assert.Equal(0, coins);
+		ws.setNeededTime(3, 40f);
+		game.calcReward(true, true, 0, 3, 2, out coins, out item);
+		Assert.Equal(0, coins);
+		game.calcReward(false, false, 0, 4, 3, out coins, out item);
+		Assert.Equal(0, coins);
+		Assert.Equal(InventoryManager.ItemList._NONE, item);
+	}
+
+	[Fact]
+	public void ScoreAndScoreRewardFollowTheirRules()
+	{
+		GameManager game = StartGame();
+		// 5000 + 3333 (last room) + 5000 (three symbols) + 2 x 2000 x 2 + 3500, times 3
+		Assert.Equal(74499, game.calcScore(true, 8, new byte[] { 2, 2, 5 }));
+		Assert.Equal(0, game.calcScore(false, 1, new byte[0]));
+		Assert.Equal(0, game.calcScoreModeReward(9, 0, 99999));
+		Assert.Equal(5, game.calcScoreModeReward(1, 0, 100000)); // at least 5
+		Assert.Equal(180, game.calcScoreModeReward(9, 0, 999999)); // half the world's 360
+		Assert.Equal(90, game.calcScoreModeReward(9, 0, 500000));
+	}
 }

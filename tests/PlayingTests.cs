@@ -193,4 +193,23 @@ public class PlayingTests : RoomTest
 		Frames(16);
 		Assert.True(Loaded(SceneList.PopupHint));
 	}
+
+	[Fact]
+	public void RoomNameGivesModeAndSymbolAndOnlyFloorCellsHold()
+	{
+		StartGame();
+		Room.LoadRoom("0-5", false);
+		Frames(1);
+		Assert.Equal(5, Room.SymbolType);
+		Assert.Equal(1, Room.NbOfCollectables);
+		Assert.False(Room.IsTimeRoom);
+		// Floor just left of the hole and below it; the hole, a wall and outside the map do not hold.
+		Assert.Equal(new[] { false, false, true, true, true }, Array.ConvertAll(new[] { new Vector2(1.99f, 2.5f),
+			new Vector2(2.5f, 1.99f), new Vector2(2f, 2.99f), new Vector2(0.5f, 2.5f), new Vector2(6.5f, 2.5f) },
+			p => Room.playerFallIntoHole(p)));
+		Room.LoadRoom("0-5_tm", false);
+		Frames(1);
+		Assert.True(Room.IsTimeRoom);
+		Assert.Equal(0, Room.SymbolType);
+	}
 }
