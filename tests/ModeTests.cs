@@ -24,6 +24,7 @@ public class ModeTests : RoomTest
 		Assert.Equal(time + 1f, Room.NeededTime, 3);
 		ingame.gameObject.SendMessage("BtnPlay");
 		Frames(10);
+		Assert.Equal(time + 2f, Room.NeededTime, 3);
 		time = Room.NeededTime;
 		Finish();
 		Assert.Equal(time, ws.getTime(0));

@@ -170,6 +170,7 @@ public class PlayingTests : RoomTest
 		Frames(16);
 		Assert.True(Loaded(SceneList.PopupPreIngame) && !Room.Active);
 		Play();
+		Collect(2.5f, 3.5f, false);
 		Assert.Equal(0, Room.CollectedSymbols);
 		ingame.gameObject.SendMessage("BtnBackToMenu");
 		Frames(16);

@@ -133,7 +133,7 @@ public class TrapTests : RoomTest
 		Assert.Equal(54.7f / 60f, ingame.Powerups[0].MyLoadingBar.fillAmount, 3);
 		Frames(55, 1f);
 		Assert.Equal(InventoryManager.ItemList._NONE, BaseManager<PlayerManager>.Instance.CurItem);
-		Assert.False(ingame.Powerups[0].gameObject.activeSelf);
+		Assert.False(ingame.Powerups[0].gameObject.activeSelf || Player.transform.FindChild("Shadow").gameObject.activeSelf);
 
 		// Barrel: a dart costs 20 seconds; crane: a fall is carried back to the last floor cell.
 		Use(ingame, 1, InventoryManager.ItemList.Barrel);
