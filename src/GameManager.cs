@@ -427,9 +427,10 @@ public class GameManager : BaseManager<GameManager>
 			this.m_inputMirror = CUtils.ReadFromStreamBool(memoryStream);
 			this.m_controllerType = CUtils.ReadFromStreamByte(memoryStream);
 			this.m_controllerScale = CUtils.ReadFromStreamByte(memoryStream);
-			BaseManager<PlayerManager>.Instance.setCharacter(CUtils.ReadFromStreamByte(memoryStream));
+			byte b3 = CUtils.ReadFromStreamByte(memoryStream);
 			BaseManager<InventoryManager>.Instance.DeSerialize(memoryStream);
 			BaseManager<AchievementManager>.Instance.Deserialize(memoryStream);
+			BaseManager<PlayerManager>.Instance.setCharacter(b3);
 			if (value != this.calcChecksum())
 			{
 				CDebug.LogError("Checksum error -.-");

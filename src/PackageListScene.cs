@@ -208,6 +208,7 @@ public class PackageListScene : BaseLogic
 	
 	private void PurchaseCallback(bool b)
 	{
+		BaseManager<MobileManager>.Instance.PurchaseAction -= PurchaseCallback;
 		ActivateMe();
 		
 		if (b)

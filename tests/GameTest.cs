@@ -14,6 +14,7 @@ using Xunit;
 public abstract class GameTest : IDisposable
 {
 	protected readonly GameServer Server = GameServer.Start();
+	private readonly TextWriter m_console = Console.Out;
 
 	protected GameTest()
 	{
@@ -31,6 +32,7 @@ public abstract class GameTest : IDisposable
 
 	public void Dispose()
 	{
+		Console.SetOut(m_console);
 		EngineHost.Clear();
 		Server.Stop();
 	}
@@ -118,6 +120,43 @@ public abstract class GameTest : IDisposable
 		BaseManager<TimeManager>.Instance.launch();
 		Frames(1);
 		return game;
+	}
+
+	/// <summary>Keeps what the game and the stand-ins log from now on (analytics, dialogs).</summary>
+	protected static StringWriter KeepLog()
+	{
+		StringWriter log = new StringWriter();
+		Console.SetOut(TextWriter.Synchronized(log));
+		return log;
+	}
+
+	/// <summary>Opens PackageList with what its scene holds: Activation, four shop categories, the shop item, the screenshot helper.</summary>
+	protected static PackageListScene OpenPackageList()
+	{
+		BaseManager<SceneManager>.Instance.AddScene(SceneList.PackageList);
+		PackageListScene scene = Scene<PackageListScene>(SceneList.PackageList);
+		scene.gameObject.AddComponent<Activation>();
+		scene.ShopGrid = new UIGrid[4];
+		scene.ShopParents = new GameObject[4];
+		scene.ShopTextCategoryButtons = new RainbowColoredText[4];
+		for (int i = 0; i < 4; i++)
+		{
+			scene.ShopParents[i] = new GameObject("ShopParent" + i);
+			scene.ShopParents[i].transform.parent = scene.transform;
+			scene.ShopGrid[i] = new GameObject("ShopGrid" + i).AddComponent<UIGrid>();
+			scene.ShopGrid[i].transform.parent = scene.ShopParents[i].transform;
+			scene.ShopTextCategoryButtons[i] = new GameObject("ShopCategory" + i).AddComponent<RainbowColoredText>();
+			scene.ShopTextCategoryButtons[i].transform.parent = scene.transform;
+		}
+		ShopListItem item = Build<ShopListItem>("ShopPrefab");
+		item.UIBtnBuy.gameObject.AddComponent<RainbowColoredText>();
+		item.gameObject.SetActive(false);
+		item.transform.parent = scene.transform;
+		scene.ShopPrefab = item.gameObject;
+		scene.ScreenshotHelper = Build<PackageListScreenshotHelper>("ScreenshotHelper");
+		scene.ScreenshotHelper.transform.parent = scene.transform;
+		Frames(1);
+		return scene;
 	}
 
 	protected static bool Loaded(SceneList name)

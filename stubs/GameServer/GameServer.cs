@@ -47,7 +47,8 @@ public class GameServer
 		server.Address = "http://127.0.0.1:" + port + "/f.php";
 		server.m_listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
 		server.m_listener.Start();
-		new Thread(server.serve) { IsBackground = true }.Start();
+		// An answer cut off by Stop (a test ending with a request under way) ends the thread, not the test host.
+		new Thread(() => { try { server.serve(); } catch (Exception e) { Console.WriteLine("GameServer: stopped, " + e.Message); } }) { IsBackground = true }.Start();
 		return server;
 	}
 
