@@ -31,7 +31,7 @@ public class ProgressScene : BaseLogic
 	public void BtnResetGame()
     {
         // The reset runs later in OnResult once the popup answers.
-        BaseManager<SceneManager>.Instance.AddScene(SceneList.PopupRequestAccountReset);
+        BaseManager<SceneManager>.Instance.AddScene(SceneList.PopupRequestAccountReset, true);
 	}
 
 	public void BtnResetHints() 

@@ -124,4 +124,40 @@ public abstract class GameTest : IDisposable
 	{
 		return BaseManager<SceneManager>.Instance.isSceneLoaded(name);
 	}
+
+	/// <summary>An inactive object holding T and its widgets, as a scene keeps a prefab to copy.</summary>
+	protected static T Prefab<T>(string name) where T : Component
+	{
+		T item = Build<T>(name);
+		item.gameObject.SetActive(false);
+		return item;
+	}
+
+	/// <summary>Children of the object, each holding a T, for array fields that need more than three.</summary>
+	protected static T[] Children<T>(Component parent, string name, int count) where T : Component
+	{
+		T[] items = new T[count];
+		for (int i = 0; i < count; i++)
+			items[i] = (T)child(parent.gameObject, name + i, typeof(T));
+		return items;
+	}
+
+	/// <summary>
+	/// Checks that the Switching popup was asked to swap the two scenes and returns the parameter
+	/// for the next scene; the popup is then closed, without playing the fade.
+	/// </summary>
+	protected static SceneParam Switched(SceneList from, SceneList to)
+	{
+		SceneManager manager = BaseManager<SceneManager>.Instance;
+		GameScene switching = manager.listPopups.Find(s => s._name == SceneList.Switching);
+		Assert.NotNull(switching);
+		SwitchingParam param = (SwitchingParam)typeof(GameScene).GetField("_param", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(switching);
+		Assert.Equal(from, param.prevScene);
+		Assert.Equal(to, param.nextScene);
+		new GameObject("Scn" + SceneList.Switching);
+		Frames(1);
+		manager.RemoveScene(SceneList.Switching);
+		Frames(1);
+		return (SceneParam)param.resObject;
+	}
 }
