@@ -613,10 +613,14 @@ namespace UnityEngine
 
 		internal static void Clear()
 		{
-			foreach (GameObject go in Objects.ToArray())
-				if (go.transform.parent == null)
-					QueueDestroy(go);
-			FlushDestroyed();
+			// An OnDestroy that reaches a manager makes it anew: the next pass destroys that too.
+			for (int pass = 0; pass < 10 && Objects.Count > 0; pass++)
+			{
+				foreach (GameObject go in Objects.ToArray())
+					if (go.transform.parent == null)
+						QueueDestroy(go);
+				FlushDestroyed();
+			}
 			Objects.Clear();
 		}
 	}
