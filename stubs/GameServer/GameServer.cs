@@ -87,20 +87,9 @@ public class GameServer
 					answer = new byte[] { 1 };
 				}
 			}
-			try
-			{
-				context.Response.ContentType = "application/octet-stream";
-				context.Response.OutputStream.Write(answer, 0, answer.Length);
-				context.Response.Close();
-			}
-			catch (ObjectDisposedException)
-			{
-				return; // stopped while answering: the answer is dropped
-			}
-			catch (HttpListenerException)
-			{
-				return;
-			}
+			context.Response.ContentType = "application/octet-stream";
+			context.Response.OutputStream.Write(answer, 0, answer.Length);
+			context.Response.Close();
 		}
 	}
 
