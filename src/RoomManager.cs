@@ -270,9 +270,9 @@ public class RoomManager : BaseManager<RoomManager>
 	
 	public void addWindParticle (Vector2 position, Vector2 movement)
 	{
-		// Key is height*y + x, the same formula getWindVector uses; Dictionary.Add throws if two
+		// Key is width*y + x, the same formula getWindVector uses; Dictionary.Add throws if two
 		// particles share a cell.
-		m_windList.Add(m_lastTilemap.height*(int)position.y+(int)position.x, movement);
+		m_windList.Add(m_lastTilemap.width*(int)position.y+(int)position.x, movement);
 	}
 	
 	public void registerTrap(TimedTrap trap)
@@ -567,7 +567,7 @@ public class RoomManager : BaseManager<RoomManager>
 	
 	public Vector2 getWindVector(Vector2 position)
 	{
-		int id = m_lastTilemap.height * (int)position.y + (int)position.x;
+		int id = m_lastTilemap.width * (int)position.y + (int)position.x;
 		if (m_windList.ContainsKey(id))
 		{
 			return m_windList[id];

@@ -72,11 +72,8 @@ public static class UICamera
 
 public class UICenterOnChild : MonoBehaviour
 {
-	public Transform centeredObject;
-
 	public void CenterOn(Transform target)
 	{
-		centeredObject = target;
 	}
 }
 

@@ -8,7 +8,6 @@ using UnityEngine;
 
 public class GoogleProductTemplate
 {
-	public string SKU;
 	public string title;
 	public string price;
 }
@@ -61,7 +60,7 @@ public class AndroidInAppPurchaseManager : SA_Singleton<AndroidInAppPurchaseMana
 		{
 			string[] details;
 			if (s_store.TryGetValue(sku, out details))
-				inventory.m_products[sku] = new GoogleProductTemplate { SKU = sku, title = details[0], price = details[1] };
+				inventory.m_products[sku] = new GoogleProductTemplate { title = details[0], price = details[1] };
 		}
 		Debug.Log("Billing: connected, " + inventory.m_products.Count + " products");
 		if (OnStoreConnected != null)

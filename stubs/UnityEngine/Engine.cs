@@ -135,7 +135,6 @@ namespace UnityEngine
 	public static class Time
 	{
 		public static float deltaTime;
-		public static float time;
 	}
 
 	/// <summary>Kept in memory for the run.</summary>

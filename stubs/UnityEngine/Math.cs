@@ -46,7 +46,6 @@ namespace UnityEngine
 
 		public static Vector2 operator +(Vector2 a, Vector2 b) { return new Vector2(a.x + b.x, a.y + b.y); }
 		public static Vector2 operator -(Vector2 a, Vector2 b) { return new Vector2(a.x - b.x, a.y - b.y); }
-		public static Vector2 operator -(Vector2 a) { return new Vector2(-a.x, -a.y); }
 		public static Vector2 operator *(Vector2 a, float d) { return new Vector2(a.x * d, a.y * d); }
 		public static Vector2 operator *(float d, Vector2 a) { return new Vector2(a.x * d, a.y * d); }
 		public static Vector2 operator /(Vector2 a, float d) { return new Vector2(a.x / d, a.y / d); }
@@ -86,7 +85,6 @@ namespace UnityEngine
 		public static Vector3 operator -(Vector3 a) { return new Vector3(-a.x, -a.y, -a.z); }
 		public static Vector3 operator *(Vector3 a, float d) { return new Vector3(a.x * d, a.y * d, a.z * d); }
 		public static Vector3 operator *(float d, Vector3 a) { return new Vector3(a.x * d, a.y * d, a.z * d); }
-		public static Vector3 operator /(Vector3 a, float d) { return new Vector3(a.x / d, a.y / d, a.z / d); }
 		public static bool operator ==(Vector3 a, Vector3 b) { return (a - b).magnitude < 1E-05f; }
 		public static bool operator !=(Vector3 a, Vector3 b) { return !(a == b); }
 
@@ -199,8 +197,6 @@ namespace UnityEngine
 		public static float Ceil(float f) { return (float)Math.Ceiling(f); }
 		public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
 		public static int Min(int a, int b) { return a < b ? a : b; }
-		public static float Min(float a, float b) { return a < b ? a : b; }
-		public static float Max(float a, float b) { return a > b ? a : b; }
 		public static int FloorToInt(float f) { return (int)Math.Floor(f); }
 		public static int RoundToInt(float f) { return (int)Math.Round(f, MidpointRounding.ToEven); }
 
@@ -220,11 +216,6 @@ namespace UnityEngine
 		public static int Range(int min, int max)
 		{
 			return max <= min ? min : s_random.Next(min, max);
-		}
-
-		public static float Range(float min, float max)
-		{
-			return min + (float)s_random.NextDouble() * (max - min);
 		}
 
 		public static float value { get { return (float)s_random.NextDouble(); } }

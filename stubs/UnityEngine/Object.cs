@@ -455,7 +455,6 @@ namespace UnityEngine
 		internal static void Frame(float deltaTime)
 		{
 			Time.deltaTime = deltaTime;
-			Time.time += deltaTime;
 			bool started = true;
 			while (started)
 			{

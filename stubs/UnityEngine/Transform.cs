@@ -68,11 +68,6 @@ namespace UnityEngine
 			return current;
 		}
 
-		public Transform Find(string name)
-		{
-			return FindChild(name);
-		}
-
 		private Vector3 lossyScale
 		{
 			get { return m_parent == null ? localScale : Vector3.Scale(m_parent.lossyScale, localScale); }

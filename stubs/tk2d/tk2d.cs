@@ -43,7 +43,6 @@ public class tk2dSpriteAnimator : MonoBehaviour
 {
 	public Action<tk2dSpriteAnimator, tk2dSpriteAnimationClip> AnimationCompleted;
 	public Action<tk2dSpriteAnimator, tk2dSpriteAnimationClip, int> AnimationEventTriggered;
-	public string defaultClip = string.Empty;
 
 	private tk2dSpriteAnimationClip m_clip;
 	private bool m_playing;
@@ -53,7 +52,7 @@ public class tk2dSpriteAnimator : MonoBehaviour
 
 	public void Play()
 	{
-		Play(m_clip != null ? m_clip.name : defaultClip);
+		Play(m_clip != null ? m_clip.name : string.Empty);
 	}
 
 	public void Play(string name)
