@@ -26,9 +26,12 @@ public class EffectTests : GameTest
 		Assert.Equal(new Vector3(5, 6, 0), again.transform.position);
 		Assert.Equal(1f, again.GetComponent<tk2dSprite>().color.a);
 
+		// A first spawn of a fall plays its clip by itself and hands itself back when it completes.
 		GameObject fall = effects.SpawnEffectAt(Vector3.zero, EL.Char1_DieFall);
 		Assert.NotSame(hit, fall);
+		Frames(1);
+		Assert.False(fall.activeSelf);
 		effects.Reset();
-		Assert.False(text.activeSelf || again.activeSelf || fall.activeSelf);
+		Assert.False(text.activeSelf || again.activeSelf);
 	}
 }

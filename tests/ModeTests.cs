@@ -41,12 +41,20 @@ public class ModeTests : RoomTest
 		Assert.Equal("clock1", Press<PopupTimeModeWinScene>(SceneList.PopupTimeModeWin, "BtnBackToChoice").Clock.spriteName);
 	}
 
+	/// <summary>Hard mode's symbols change their fruit every half second: waits for the one to take.</summary>
+	private static void WaitForFruit(int fruit)
+	{
+		for (int i = 0; i < 50 && At(2.5f, 3.5f).GetComponent<Collectable>().SymbolID != fruit; i++)
+			Frames(1);
+	}
+
 	[Fact]
 	public void HardModeScoresRoomsInARowAndRevivesWithTheLastScore()
 	{
 		GameManager game = StartGame();
 		Ingame("0-7_hm");
 		Play();
+		WaitForFruit(7);
 		Collect(2.5f, 3.5f);
 		Collect(3.5f, 3.5f);
 		Finish();
@@ -62,6 +70,7 @@ public class ModeTests : RoomTest
 		Assert.Equal("078749", next.NewPoints.text);
 		Assert.Equal(0, Inventory.getItemInPocket(InventoryManager.ItemList.Token, false));
 		Play();
+		WaitForFruit(8);
 		Collect(2.5f, 3.5f);
 		Finish();
 		// 5000 + 3333 + 1000 + 1000 + 500 x 8, times 3

@@ -63,24 +63,26 @@ public abstract class RoomTest : GameTest
 		return scene;
 	}
 
-	/// <summary>What the physics engine sends when target overlaps an object with this tag.</summary>
-	protected static void Touch(Component target, string tag, GameObject other = null)
+	/// <summary>The object the room's tile map placed on the cell holding (x, y).</summary>
+	protected static GameObject At(float x, float y)
 	{
-		other = other ?? new GameObject(tag);
-		other.tag = tag;
-		target.gameObject.SendMessage("OnTriggerEnter2D", other.GetComponent<BoxCollider2D>() ?? other.AddComponent<BoxCollider2D>());
+		Transform map = GameObject.Find("TileMap(Clone)").transform;
+		for (int i = 0; i < map.childCount; i++)
+			if ((int)map.GetChild(i).position.x == (int)x && (int)map.GetChild(i).position.y == (int)y)
+				return map.GetChild(i).gameObject;
+		return null;
 	}
 
-	/// <summary>A symbol as the tile map places it on a symbol tile; the player touches it.</summary>
-	protected static void Collect(float x, float y, bool touch = true)
+	/// <summary>What the physics engine sends when target overlaps other.</summary>
+	protected static void Touch(Component target, GameObject other)
 	{
-		GameObject symbol = new GameObject("symbol");
-		symbol.transform.position = new Vector3(x, y, 0);
-		symbol.AddComponent<tk2dSprite>();
-		symbol.AddComponent<Collectable>();
-		Frames(1);
-		if (touch)
-			Touch(Player, "Collectable", symbol);
+		target.gameObject.SendMessage("OnTriggerEnter2D", other.GetComponent<Collider2D>());
+	}
+
+	/// <summary>The player touches the symbol the map placed on the cell.</summary>
+	protected static void Collect(float x, float y)
+	{
+		Touch(Player, At(x, y));
 	}
 
 	protected static void Walk(float h, float v, int frames)
@@ -101,7 +103,7 @@ public abstract class RoomTest : GameTest
 
 	protected static void Finish()
 	{
-		Touch(Player, "Finish");
+		Touch(Player, GameObject.FindGameObjectWithTag("Finish"));
 		Frames(21);
 	}
 }
@@ -162,16 +164,16 @@ public class PlayingTests : RoomTest
 		Press<PopupNormalModeDie>(SceneList.PopupNormalModeDie, "BtnPlayAgainWithMonkeyToken");
 		Play();
 		Assert.Equal(tokens - 1, Inventory.getItemInPocket(InventoryManager.ItemList.Token, false));
-		Collect(2.5f, 3.5f, false);
 		Assert.Equal(1, Room.CollectedSymbols);
+		Assert.Null(At(2.5f, 3.5f));
 
 		// Retry loads the room afresh; back to menu leaves for the level list.
 		ingame.gameObject.SendMessage("BtnRetry");
 		Frames(16);
 		Assert.True(Loaded(SceneList.PopupPreIngame) && !Room.Active);
 		Play();
-		Collect(2.5f, 3.5f, false);
 		Assert.Equal(0, Room.CollectedSymbols);
+		Assert.NotNull(At(2.5f, 3.5f));
 		ingame.gameObject.SendMessage("BtnBackToMenu");
 		Frames(16);
 		Assert.True(Loaded(SceneList.Switching) && !Room.Active);
@@ -193,6 +195,20 @@ public class PlayingTests : RoomTest
 		ingame.gameObject.SendMessage("BtnRetry");
 		Frames(16);
 		Assert.True(Loaded(SceneList.PopupHint));
+	}
+
+	[Fact]
+	public void EveryLevelOfTheShippedWorldsLoadsARoomThatCanBeFinished()
+	{
+		GameManager game = StartGame();
+		for (int w = 0; w < game.Worlds.Length; w++)
+			for (int l = 0; l < 9; l++)
+				foreach (string mode in new[] { "", "_tm" })
+				{
+					Room.LoadRoom(w + "-" + l + mode, false);
+					Frames(1);
+					Assert.True(Room.NbOfCollectables > 0 && GameObject.FindGameObjectWithTag("Finish") != null, w + "-" + l + mode);
+				}
 	}
 
 	[Fact]

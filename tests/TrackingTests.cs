@@ -1,10 +1,9 @@
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-public class TrackingTests : GameTest
+public class TrackingTests : RoomTest
 {
 	[Fact]
 	public void EventsGoToAnalyticsOnceStartedAndLogsGoToTheServer()
@@ -20,15 +19,16 @@ public class TrackingTests : GameTest
 		Assert.Contains("Analytics: view Title", log.ToString());
 
 		CDebug.LogError("went wrong", "Test");
-		// IngameScene sends its play result through DebugRequest; its OnDestroy reaches managers, so it goes within a frame.
-		IngameScene ingame = new GameObject("ScnIngame").AddComponent<IngameScene>();
-		typeof(IngameScene).GetMethod("DebugRequest", BindingFlags.Instance | BindingFlags.NonPublic)
-			.Invoke(ingame, new object[] { true, true, "Crane", "Wings", "Token", 2, "3", "1" });
-		Object.Destroy(ingame.gameObject);
+		// A finished room sends its play result.
+		StartGame();
+		Ingame("0-0");
+		Play();
+		Collect(2.5f, 3.5f);
+		Finish();
 		RunUntil(() => Server.Logs.Count == 2);
 		string device = CGlobals.GetDeviceID();
 		Assert.Equal("ld did=" + device + " cat=LogError dat=Test:went wrong", Server.Logs[0]);
-		Assert.Equal("lg did=" + device + " wid=0 lid=0 mid=0 svd=3 itc=Crane itu=Wings itr=Token try=2 ctr=0 val=3 hva=1", Server.Logs[1]);
+		Assert.Equal("lg did=" + device + " wid=0 lid=0 mid=0 svd=1 itc=_NONE;_NONE;_NONE itu= itr=_NONE try=0 ctr=0 val=1 hva=1", Server.Logs[1]);
 	}
 
 	private class Receiver : MonoBehaviour

@@ -2,27 +2,16 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
+/// <summary>
+/// Traps as room 1-0 (world 2) places them: a dart statue on the top wall at (3, 4), the bumper at
+/// (5, 3), spikes at (4, 2) and (5, 2), wind blowing right over (1, 1) and (2, 1), the switch at
+/// (3, 1) and the locked door at (4, 1) before the exit.
+/// </summary>
 public class TrapTests : RoomTest
 {
-	/// <summary>A trap as the tile map instantiates it on its tile.</summary>
-	private static T Trap<T>(float x, float y, params System.Type[] parts) where T : Component
+	private static tk2dSpriteAnimator Anim(GameObject go)
 	{
-		GameObject go = new GameObject(typeof(T).Name);
-		go.transform.position = new Vector3(x, y, 0);
-		foreach (System.Type part in parts)
-			go.AddComponent(part);
-		return go.AddComponent<T>();
-	}
-
-	private static tk2dSpriteAnimator Anim(Component c)
-	{
-		return c.GetComponent<tk2dSpriteAnimator>();
-	}
-
-	/// <summary>An animation event frame of the playing clip, as the animator reports it.</summary>
-	private static void AnimEvent(tk2dSpriteAnimator anim, int eventInt)
-	{
-		anim.AnimationEventTriggered(anim, new tk2dSpriteAnimationClip { frames = new[] { new tk2dSpriteAnimationFrame { eventInt = eventInt } } }, 0);
+		return go.GetComponent<tk2dSpriteAnimator>();
 	}
 
 	private static void Until(System.Func<bool> done)
@@ -33,73 +22,46 @@ public class TrapTests : RoomTest
 	}
 
 	[Fact]
-	public void TrapsTickFromTheMapAndHitThePlayer()
+	public void TrapsOfTheMapActOnThePlayer()
 	{
 		StartGame();
-		Ingame("0-0");
-		Play(); // the room has run 17 ticks
-		GameObject spikeGO = new GameObject("spike");
-		spikeGO.transform.position = new Vector3(4.5f, 2.5f, 0);
-		List<string> clips = new List<string>();
-		spikeGO.AddComponent<tk2dSpriteAnimator>().AnimationCompleted += (a, c) => clips.Add(c.name);
-		TrapSpike spike = spikeGO.AddComponent<TrapSpike>();
-		// The map gives this tile delay 5 and period 20: up at ticks 25 and 45.
-		Frames(7);
-		Assert.Empty(clips);
-		Frames(1);
-		Assert.Equal(new[] { "SpikeTrigger" }, clips);
-		Frames(19);
-		Assert.Single(clips, "SpikeTrigger");
-		Frames(1);
-		Assert.Equal(2, clips.FindAll(c => c == "SpikeTrigger").Count);
+		Ingame("1-0");
+		Play();
+		tk2dTileMap map = GameObject.Find("TileMap(Clone)").GetComponent<tk2dTileMap>();
+		Assert.Equal(new Color(231f / 255f, 24f / 255f, 27f / 255f), map.ColorChannel.GetColor(3, 3));
+		Assert.Equal("Torch", Anim(At(5.5f, 4.5f)).CurrentClip.name);
 
-		// A bumper pushes the player away from it.
-		TrapBumper bumper = Trap<TrapBumper>(2.5f, 3.5f, typeof(tk2dSpriteAnimator), typeof(BoxCollider2D), typeof(IneedColorAnim));
-		bumper.PushAcceleration = 3;
-		Frames(1);
-		bumper.gameObject.SendMessage("OnCollisionEnter2D", new Collision2D { transform = Player.transform });
-		Frames(1);
-		Assert.Equal(1.2f, Player.transform.position.x, 3);
-		Assert.EndsWith("_bump", Anim(bumper).CurrentClip.name);
+		// Wind carries the player while it stands in the wind's cells.
+		Player.transform.position = new Vector3(1.5f, 1.5f, 0);
+		Frames(10);
+		Assert.Equal(2f, Player.transform.position.x, 3);
+		Assert.Equal(1.5f, Player.transform.position.y);
 
-		// Wind carries the player while it stands in the wind's cell.
-		Trap<TrapWindParticle>(1.5f, 3.5f).Speed = new Vector2(1, 0);
-		Frames(15);
-		Assert.InRange(Player.transform.position.x, 2f, 2.1f);
-		Assert.Equal(3.5f, Player.transform.position.y);
-
-		// A dart statue shoots on its tick; the dart flies down from the eye.
-		TrapDartStatue statue = Trap<TrapDartStatue>(3.5f, 1.5f);
-		GameObject eye = new GameObject("eye");
-		eye.transform.parent = statue.transform;
-		eye.transform.localPosition = Vector3.zero;
-		eye.AddComponent<tk2dSpriteAnimator>();
-		eye.AddComponent<IneedColorAnim>();
-		eye.AddComponent<TrapDartEye>();
-		Until(() => Anim(eye.transform).CurrentClip?.name.EndsWith("_attack") == true);
-		AnimEvent(Anim(eye.transform), 0);
-		GameObject dart = GameObject.Find("TrapDartProjectile(Clone)");
-		Frames(2);
-		Assert.Equal(3.5f, dart.transform.position.x, 3);
-		Assert.True(dart.transform.position.y < 1f);
-
-		// The switch opens the locked door and turns the room green.
-		GameObject door = new GameObject("door");
-		door.tag = "LockedDoor";
-		TrapSwitch lever = Trap<TrapSwitch>(3.5f, 2.5f, typeof(tk2dSpriteAnimator));
-		Frames(1);
-		Touch(lever, "Player", Player.gameObject);
+		// The switch opens the locked door and turns the room green; the rebuilt map keeps its objects.
+		GameObject lever = At(3.5f, 1.5f);
+		GameObject door = At(4.5f, 1.5f);
+		Touch(lever.transform, Player.gameObject);
 		Frames(1);
 		Assert.False(door.activeSelf);
 		Assert.Equal("SwitchOff", Anim(lever).CurrentClip.name);
-		tk2dTileMap map = GameObject.Find("TileMap(Clone)").GetComponent<tk2dTileMap>();
 		Assert.Equal(new Color(35f / 255f, 219f / 255f, 47f / 255f), map.ColorChannel.GetColor(3, 3));
+		Assert.Same(lever, At(3.5f, 1.5f));
 
-		// A player standing in the spike dies once the spike is armed.
-		Touch(spike, "Player", Player.gameObject);
-		AnimEvent(Anim(spike), 1);
+		// The statue's eye shoots on its attack clip's event frame; the dart flies down from the eye.
+		Until(() => GameObject.Find("TrapDartProjectile(Clone)") != null);
+		Assert.Equal("DartEyeGreen_attack", Anim(At(3.5f, 4.5f).transform.FindChild("Eye").gameObject).CurrentClip.name);
+		GameObject dart = GameObject.Find("TrapDartProjectile(Clone)");
+		Frames(2);
+		Assert.Equal(3.5f, dart.transform.position.x, 3);
+		Assert.True(dart.transform.position.y < 4f);
+
+		// The bumper pushes the player away from it.
+		GameObject bumper = At(5.5f, 3.5f);
+		Player.transform.position = new Vector3(3.5f, 3.5f, 0);
+		bumper.SendMessage("OnCollisionEnter2D", new Collision2D { transform = Player.transform });
 		Frames(1);
-		Assert.False(Player.IsAlive);
+		Assert.Equal(0.5f, Player.transform.position.x, 3);
+		Assert.Equal("BumperGreen_bump", Anim(bumper).CurrentClip.name);
 	}
 
 	/// <summary>Puts the powerup into a slot as the pre-game popup does, then the slot's button starts it.</summary>
@@ -116,30 +78,31 @@ public class TrapTests : RoomTest
 	public void SlotPowerupsRunOnATimerAndGuardAgainstTheirDangers()
 	{
 		StartGame();
-		IngameScene ingame = Ingame("0-0");
+		IngameScene ingame = Ingame("1-0");
 		Play();
 		AudioSource music = GameObject.Find("AudioChannel0").GetComponent<AudioSource>();
 		Assert.Equal("MSC_NormalMode", music.clip.name);
 
-		// Wings: the shadow shows, spikes cost 5 of 60 seconds instead of the life.
+		// Wings: the shadow shows, the spike costs 5 of 60 seconds instead of the life.
 		Use(ingame, 0, InventoryManager.ItemList.Wings);
-		TrapSpike spike = Trap<TrapSpike>(1.5f, 3.5f, typeof(tk2dSpriteAnimator));
 		Frames(1);
 		Assert.True(Player.transform.FindChild("Shadow").gameObject.activeSelf);
-		Touch(spike, "Player", Player.gameObject);
-		AnimEvent(Anim(spike), 1);
-		Frames(2);
+		Vector3 entrance = Player.transform.position;
+		Player.transform.position = new Vector3(4.5f, 2.5f, 0);
+		Touch(At(4.5f, 2.5f).transform, Player.gameObject);
+		Frames(10);
 		Assert.True(Player.IsAlive);
-		Assert.Equal(54.7f / 60f, ingame.Powerups[0].MyLoadingBar.fillAmount, 3);
+		Assert.Equal(53.9f / 60f, ingame.Powerups[0].MyLoadingBar.fillAmount, 3);
 		Frames(55, 1f);
 		Assert.Equal(InventoryManager.ItemList._NONE, BaseManager<PlayerManager>.Instance.CurItem);
 		Assert.False(ingame.Powerups[0].gameObject.activeSelf || Player.transform.FindChild("Shadow").gameObject.activeSelf);
 
 		// Barrel: a dart costs 20 seconds; crane: a fall is carried back to the last floor cell.
+		Player.transform.position = entrance;
 		Use(ingame, 1, InventoryManager.ItemList.Barrel);
 		GameObject dart = BaseManager<EffectManager>.Instance.SpawnEffectAt(Player.transform.position, EffectManager.EffectList.TrapDartProjectile);
 		Frames(1);
-		Touch(dart.transform, "Player", Player.gameObject);
+		Touch(dart.transform, Player.gameObject);
 		Assert.True(Player.IsAlive);
 		Frames(40, 1f);
 		Assert.Equal(InventoryManager.ItemList._NONE, BaseManager<PlayerManager>.Instance.CurItem);
@@ -157,10 +120,10 @@ public class TrapTests : RoomTest
 		Assert.Equal(2f, Player.transform.position.x, 3);
 		Frames(1); // stops at 1.875
 		Frames(61, 1f);
-		Trap<TrapWindParticle>(1.5f, 3.5f).Speed = new Vector2(1, 0);
 		Use(ingame, 0, InventoryManager.ItemList.Statue);
-		Frames(3);
-		Assert.Equal(2.025f, Player.transform.position.x, 3);
+		Player.transform.position = new Vector3(1.5f, 1.5f, 0);
+		Frames(10);
+		Assert.Equal(1.75f, Player.transform.position.x, 3);
 		Frames(61, 1f);
 		Use(ingame, 2, InventoryManager.ItemList.Broom);
 		Assert.Equal("MSC_Broom", music.clip.name);
@@ -171,26 +134,35 @@ public class TrapTests : RoomTest
 	}
 
 	[Fact]
-	public void TrapTicksFollowDelayAndPeriodsOfTheirCell()
+	public void SpikesTickByTheirCellAndArmThroughTheirClip()
 	{
 		StartGame();
-		Room.addTrapValues(5, 5, 2, 1, 3, 10, 0); // cells (5,5) and (6,5)
-		Room.addTrapValues(7, 5, 1, 1, -1, 5, 12); // no delay, too short a period: default 30
+		Ingame("1-0");
+		Play(); // the room has run 17 ticks
+		// The map gives (4, 2) delay 5 and period 20: it rises at tick 25 and arms two frames into
+		// its clip, killing the player standing on it.
+		GameObject spike = At(4.5f, 2.5f);
+		Player.transform.position = spike.transform.position;
+		Touch(spike.transform, Player.gameObject);
+		Frames(7);
+		Assert.False(Anim(spike).Playing);
+		Frames(2);
+		Assert.Equal("SpikeTrigger", Anim(spike).CurrentClip.name);
+		Assert.True(Player.IsAlive);
+		Frames(2);
+		Assert.False(Player.IsAlive);
+
+		// (5, 2) has too short a period (the default 30 holds) and period2 12: up, then down.
+		TrapSpike second = At(5.5f, 2.5f).GetComponent<TrapSpike>();
 		List<string> fired = new List<string>();
-		foreach (float x in new[] { 6.5f, 7.5f })
+		for (int tick = 1; tick <= 82; tick++)
 		{
-			TrapSpike spike = Trap<TrapSpike>(x, 5.5f, typeof(tk2dSpriteAnimator));
-			Frames(1);
-			for (int tick = 1; tick <= 82; tick++)
-			{
-				spike.Tick(tick);
-				if (Anim(spike).Playing)
-					fired.Add(tick + Anim(spike).CurrentClip.name);
-				Anim(spike).StopAndResetFrame();
-			}
+			second.Tick(tick);
+			if (Anim(second.gameObject).Playing)
+				fired.Add(tick + Anim(second.gameObject).CurrentClip.name);
+			Anim(second.gameObject).StopAndResetFrame();
 		}
-		Assert.Equal(new[] { "13SpikeTrigger", "23SpikeTrigger", "33SpikeTrigger", "43SpikeTrigger", "53SpikeTrigger",
-			"63SpikeTrigger", "73SpikeTrigger", "30SpikeUp", "40SpikeDown", "72SpikeUp", "82SpikeDown" }, fired);
+		Assert.Equal(new[] { "30SpikeUp", "40SpikeDown", "72SpikeUp", "82SpikeDown" }, fired);
 	}
 
 	[Fact]

@@ -2,8 +2,9 @@
 // name with any extension, audio clips from (empty) placeholder files, game objects from prefab
 // text files, one line per object, two spaces of indent per child level:
 //   Name [Tag] : Component, Component(field=value, field=value)
-// A field holds a number, string, bool or enum name; a field of an object type names an object
-// of the same prefab.
+// A field holds a number, string, bool or enum name, a Vector2 its x and y parted by a space, a
+// rotation its angle about z; a field of an object type names an object of the same prefab. The
+// component Transform sets the object's own transform.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -147,7 +148,7 @@ namespace UnityEngine
 		{
 			int paren = text.IndexOf('(');
 			string typeName = paren < 0 ? text : text.Substring(0, paren).Trim();
-			Component c = go.AddComponent(FindType(typeName));
+			Component c = typeName == "Transform" ? go.transform : go.AddComponent(FindType(typeName));
 			if (paren < 0)
 				return;
 			string args = text.Substring(paren + 1, text.LastIndexOf(')') - paren - 1);
@@ -162,6 +163,10 @@ namespace UnityEngine
 					references.Add(new KeyValuePair<Action<Object>, string>(o => f.SetValue(c, o), value));
 				else if (typeof(Component).IsAssignableFrom(f.FieldType))
 					references.Add(new KeyValuePair<Action<Object>, string>(o => f.SetValue(c, ((GameObject)o).GetComponent(f.FieldType)), value));
+				else if (f.FieldType == typeof(Vector2))
+					f.SetValue(c, new Vector2(float.Parse(value.Split(' ')[0], CultureInfo.InvariantCulture), float.Parse(value.Split(' ')[1], CultureInfo.InvariantCulture)));
+				else if (f.FieldType == typeof(Quaternion))
+					f.SetValue(c, Quaternion.Euler(new Vector3(0f, 0f, float.Parse(value, CultureInfo.InvariantCulture))));
 				else if (f.FieldType.IsEnum)
 					f.SetValue(c, Enum.Parse(f.FieldType, value));
 				else
