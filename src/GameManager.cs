@@ -423,6 +423,7 @@ public class GameManager : BaseManager<GameManager>
 			{
 				this.m_saveStates.Add(new GameManager.WorldSavestate(memoryStream));
 			}
+			this.refreshSaveStates();
 			Localization.language = CUtils.ReadFromStreamString(memoryStream);
 			this.m_inputMirror = CUtils.ReadFromStreamBool(memoryStream);
 			this.m_controllerType = CUtils.ReadFromStreamByte(memoryStream);

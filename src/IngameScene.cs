@@ -464,7 +464,7 @@ public class IngameScene : BaseLogic
 				 || BaseManager<RoomManager>.Instance.NeededTime < lastNetTime)
 				ws.setNeededTime(m_levelID, BaseManager<RoomManager>.Instance.NeededTime);
 			
-			BaseManager<AchievementManager>.Instance.addFruits(coins);
+			BaseManager<AchievementManager>.Instance.addTimePoints(coins);
 			
 			DebugRequest(true, false, m_itemChoice, m_itemUsed, collectedItem.ToString(),
 			             m_nbOfRetry,

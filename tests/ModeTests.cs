@@ -1,3 +1,4 @@
+using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -39,6 +40,23 @@ public class ModeTests : RoomTest
 		Assert.Equal(time, ws.getTime(0));
 		Assert.Equal(3, ws.getCollectedClock(0));
 		Assert.Equal("clock1", Press<PopupTimeModeWinScene>(SceneList.PopupTimeModeWin, "BtnBackToChoice").Clock.spriteName);
+	}
+
+	[Fact]
+	public void TimeModeCountsTimePointsNotFruits()
+	{
+		StartGame().getSavestate(0).setLevelCompleted(0);
+		Ingame("0-0_tm");
+		Play();
+		Frames(16);
+		Finish();
+		// The saved statistics: version, checksum, deaths, retries, fruits, time points.
+		MemoryStream saved = new MemoryStream();
+		BaseManager<AchievementManager>.Instance.Serialize(saved);
+		saved.Position = 1;
+		CUtils.ReadFromStreamString(saved);
+		int[] counts = System.Array.ConvertAll(new int[4], i => CUtils.ReadFromStreamInt(saved));
+		Assert.Equal(new[] { 0, 0, 0, 3 }, counts);
 	}
 
 	[Fact]

@@ -52,6 +52,26 @@ public class SavingTests : GameTest
 	}
 
 	[Fact]
+	public void WorldUnlockedByALaterWorldStaysUnlockedAfterLoading()
+	{
+		GameManager game = StartGame();
+		Assert.False(game.getSavestate(1).Unlocked);
+		game.unlockWorld(2); // bought
+		GameManager.WorldSavestate world3 = game.getSavestate(2);
+		world3.setNeededTime(0, 30f); // gold: 3 time points
+		world3.setCollectedFruits(0, 3);
+		world3.setCollectedFruits(1, 3);
+		Assert.True(game.getSavestate(1).Unlocked);
+		game.SaveGame();
+
+		EngineHost.Clear();
+		StringWriter log = KeepLog();
+		game = StartGame();
+		Assert.True(game.getSavestate(1).Unlocked);
+		Assert.DoesNotContain("Checksum error", log.ToString());
+	}
+
+	[Fact]
 	public void UnreadableSaveResetsTheGameAndKeepsABackup()
 	{
 		string folder = Application.persistentDataPath;
