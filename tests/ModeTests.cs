@@ -1,3 +1,4 @@
+using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -46,6 +47,23 @@ public class ModeTests : RoomTest
 	{
 		for (int i = 0; i < 50 && At(2.5f, 3.5f).GetComponent<Collectable>().SymbolID != fruit; i++)
 			Frames(1);
+	}
+
+	[Fact]
+	public void TimeModeCountsTimePointsNotFruits()
+	{
+		StartGame().getSavestate(0).setLevelCompleted(0);
+		Ingame("0-0_tm");
+		Play();
+		Frames(16);
+		Finish();
+		// The saved statistics: version, checksum, deaths, retries, fruits, time points.
+		MemoryStream saved = new MemoryStream();
+		BaseManager<AchievementManager>.Instance.Serialize(saved);
+		saved.Position = 1;
+		CUtils.ReadFromStreamString(saved);
+		int[] counts = System.Array.ConvertAll(new int[4], i => CUtils.ReadFromStreamInt(saved));
+		Assert.Equal(new[] { 0, 0, 0, 3 }, counts);
 	}
 
 	[Fact]
