@@ -17,7 +17,23 @@ public abstract class RoomTest : GameTest
 		Inventory.BuyBundle(1001, false); // no ad between levels
 		BaseManager<SceneManager>.Instance.AddScene(SceneList.Ingame, new SceneParam("levellist", "", level));
 		IngameScene scene = Scene<IngameScene>(SceneList.Ingame);
-		scene.PrefabController0.AddComponent<UISprite>();
+		scene.Black.SetDimensions(Screen.width, Screen.height);
+		// The touch pads it keeps as prefabs, each read by its ControllerInput: the stick is one cross
+		// button (type 0); of the arrows (type 3) the right one is enough here.
+		foreach (GameObject pad in new[] { scene.PrefabController0, scene.PrefabController3 })
+		{
+			pad.SetActive(false);
+			pad.AddComponent<UISprite>();
+			pad.AddComponent<ControllerInput>();
+		}
+		scene.PrefabController0.AddComponent<BoxCollider>();
+		scene.PrefabController0.AddComponent<ControllerButton4W>();
+		UISprite right = new GameObject("Right").AddComponent<UISprite>();
+		right.transform.parent = scene.PrefabController3.transform;
+		right.transform.localPosition = new Vector3(16, 0, 0);
+		right.SetDimensions(16, 16);
+		right.gameObject.AddComponent<BoxCollider>();
+		right.gameObject.AddComponent<ControllerButton>().Direction = new Vector2(1, 0);
 		foreach (PowerupIngame p in scene.Powerups)
 			Fill(p);
 		Frames(1);
@@ -112,6 +128,7 @@ public class PlayingTests : RoomTest
 	public void RoomIsPlayedToTheExitOrIntoAHole()
 	{
 		GameManager game = StartGame();
+		game.ControllerType = 4;
 		IngameScene ingame = Ingame("0-0");
 		Play();
 		tk2dTileMap map = GameObject.Find("TileMap(Clone)").GetComponent<tk2dTileMap>();
@@ -128,7 +145,6 @@ public class PlayingTests : RoomTest
 		Assert.Equal(0f, BaseManager<CameraManager>.Instance.theCamera.FindChild("BlackScreen").GetComponent<tk2dSprite>().color.a);
 
 		// Tilt steers along the symbol row; the three symbols and the exit give coins and an item.
-		game.ControllerType = 4;
 		Input.acceleration = new Vector3(1, 0, 0);
 		Frames(10);
 		Assert.Equal(2.3f, Player.transform.position.x, 3);
@@ -175,6 +191,46 @@ public class PlayingTests : RoomTest
 		ingame.gameObject.SendMessage("BtnBackToMenu");
 		Frames(16);
 		Assert.True(Loaded(SceneList.Switching) && !Room.Active);
+	}
+
+	private static void finger(TouchPhase phase, float x, float y)
+	{
+		Input.touches = new[] { new Touch { fingerId = 0, phase = phase, position = new Vector2(x, y) } };
+	}
+
+	[Fact]
+	public void FingerOnAnArrowMovesThePlayerThatWay_LiftingItStops()
+	{
+		GameManager game = StartGame();
+		game.ControllerType = 3;
+		Ingame("0-0");
+		Play();
+		// Black spans the screen; the pad (mirrored, 112 pixels: the defaults) is centred at
+		// (1849, 71), its right arrow at (1865, 71).
+		finger(TouchPhase.Moved, 1870f, 75f);
+		Frames(7);
+		Assert.Equal(2f, Player.transform.position.x, 3);
+		Assert.Equal(3.5f, Player.transform.position.y);
+		// A touch reaches the player two frames on: two more steps, then it stands.
+		finger(TouchPhase.Ended, 1870f, 75f);
+		Frames(5);
+		Assert.Equal(2.2f, Player.transform.position.x, 3);
+	}
+
+	[Fact]
+	public void WhereTheFingerIsOnTheStickPicksOneDirection()
+	{
+		StartGame();
+		Ingame("0-0");
+		Play();
+		// The stick's centre (1849, 71) gives none; below it and a little to the right, down only.
+		finger(TouchPhase.Moved, 1849f, 71f);
+		Frames(3);
+		Assert.Equal(new Vector3(1.5f, 3.5f, 0), Player.transform.position);
+		finger(TouchPhase.Moved, 1859f, 41f);
+		Frames(5);
+		Assert.Equal(1.5f, Player.transform.position.x);
+		Assert.Equal(3.2f, Player.transform.position.y, 3);
 	}
 
 	[Fact]

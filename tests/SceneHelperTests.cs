@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 22: the small components placed in scenes. PowerUpDragNDrop is met in PopupPreIngame (LevelListTests).</summary>
+/// <summary>Job 22: the small components placed in scenes. PowerUpDragNDrop is met in PopupPreIngame (LevelListTests), the controller buttons in a room (PlayingTests).</summary>
 public class SceneHelperTests : GameTest
 {
 	private static T Add<T>(string name) where T : Component
@@ -94,20 +94,6 @@ public class SceneHelperTests : GameTest
 		Frames(1, 0.5f);
 		Assert.Equal(new Vector3(1f, 0f, 0f), inGame.transform.localRotation * new Vector3(1f, 0f, 0f));
 		Assert.Equal(new Vector3(Mathf.Sqrt(0.5f), Mathf.Sqrt(0.5f), 0f), inMenu.transform.localRotation * new Vector3(1f, 0f, 0f));
-	}
-
-	[Fact]
-	public void ControllerButtonsGiveTheirDirection_TheCrossOnlyOneAxisOutsideItsCentre()
-	{
-		ControllerButton pad = Add<ControllerButton>("Pad");
-		pad.Direction = new Vector2(0f, 1f);
-		ControllerButton cross = Add<ControllerButton4W>("Cross");
-		Assert.False(pad.needPerfectHit());
-		Assert.True(cross.needPerfectHit());
-		Assert.Equal(new Vector2(0f, 1f), pad.getDirection(new Vector2(0.9f, -0.9f)));
-		Assert.Equal(Vector2.zero, cross.getDirection(new Vector2(0.05f, 0.05f)));
-		Assert.Equal(new Vector2(-1f, 0f), cross.getDirection(new Vector2(-0.6f, 0.3f)));
-		Assert.Equal(new Vector2(0f, -1f), cross.getDirection(new Vector2(0.4f, -0.4f)));
 	}
 
 	[Fact]

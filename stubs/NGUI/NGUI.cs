@@ -1,6 +1,7 @@
 // Stand-in for the NGUI plug-in: widgets hold their values (text, spriteName, colour, size,
 // isEnabled, value); UIButton.current and UIInput.current are set by whoever clicks or types.
-// Nothing is drawn.
+// Nothing is drawn; UICamera.Raycast finds the widget under a screen point from the layout, the UI
+// laid out in screen pixels as NGUI's pixel-perfect root does.
 using UnityEngine;
 
 public class UIWidget : MonoBehaviour
@@ -60,13 +61,34 @@ public class UIDragDropItem : MonoBehaviour
 	}
 }
 
-/// <summary>No renderer, so a ray from the screen hits no widget.</summary>
 public static class UICamera
 {
+	/// <summary>
+	/// The UI is laid out in screen pixels with its origin at the screen's centre, as NGUI's
+	/// pixel-perfect root does. The hit is the topmost (lowest z, nearest the camera) active object
+	/// with an enabled collider and a widget whose rectangle, centred on its transform, holds the
+	/// point; hit.point is the point in world coordinates.
+	/// </summary>
 	public static bool Raycast(Vector3 inPos, out RaycastHit hit)
 	{
 		hit = new RaycastHit();
-		return false;
+		foreach (GameObject go in World.Objects)
+		{
+			UIWidget widget = go.GetComponent<UIWidget>();
+			Collider collider = go.GetComponent<Collider>();
+			if (widget == null || collider == null || !collider.enabled || !go.activeInHierarchy)
+				continue;
+			if (hit.collider != null && go.transform.position.z >= hit.point.z)
+				continue;
+			Vector3 point = new Vector3(inPos.x - Screen.width / 2f, inPos.y - Screen.height / 2f, go.transform.position.z);
+			Vector3 local = go.transform.InverseTransformPoint(point);
+			if (Mathf.Abs(local.x) <= widget.width / 2f && Mathf.Abs(local.y) <= widget.height / 2f)
+			{
+				hit.collider = collider;
+				hit.point = point;
+			}
+		}
+		return hit.collider != null;
 	}
 }
 
