@@ -24,6 +24,7 @@ public class LevelListTests : GameTest
 	/// <summary>Scene Ingame for a level of world 0, whose hint was seen; it asks for PopupPreIngame.</summary>
 	private static IngameScene openIngame(string level)
 	{
+		freshAdPacing();
 		PlayerPrefs.SetInt("hint_1-" + (level[2] - '0' + 1), 1);
 		// Tilt control: no on-screen controller to build.
 		BaseManager<GameManager>.Instance.ControllerType = 4;
@@ -182,7 +183,6 @@ public class LevelListTests : GameTest
 	[Fact]
 	public void AdPlaysAfterTwoStartsAndAMinuteInRooms_ThenTheLevelStarts()
 	{
-		freshAdPacing();
 		StartGame();
 		IngameScene ingame = openIngame("0-0");
 		int ads = 0;
@@ -191,11 +191,11 @@ public class LevelListTests : GameTest
 		Frames(61, 1f);
 		start(ingame);
 		Assert.Equal(0, ads);
-		// Unity Ads finishes at once; the level then starts (start checks that the room runs).
+		// Unity Ads reports the ad finished on the next frame; the level then starts (start checks
+		// that the room runs).
 		start(ingame);
 		Assert.Equal(1, ads);
-		// The pacing starts over after an ad: two starts and a minute again.
-		start(ingame);
+		// The pacing starts over after an ad: two starts, the level after the ad the first, and a minute.
 		Frames(61, 1f);
 		start(ingame);
 		Assert.Equal(1, ads);
@@ -209,7 +209,6 @@ public class LevelListTests : GameTest
 	[Fact]
 	public void AdPacingCountsOnlyTimeInRooms_NoAdsBundleShowsNone()
 	{
-		freshAdPacing();
 		StartGame();
 		IngameScene ingame = openIngame("0-0");
 		int ads = 0;

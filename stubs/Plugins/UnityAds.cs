@@ -1,5 +1,6 @@
 // Stand-in for the Unity Ads SDK (UnityEngine.Advertisements): a service, so no ad is shown; it
-// reports support and readiness and finishes every ad at once.
+// reports support and readiness and finishes every ad, reporting the result on a later frame, as
+// the SDK does when the video closes.
 using System;
 
 namespace UnityEngine.Advertisements
@@ -33,7 +34,23 @@ namespace UnityEngine.Advertisements
 		{
 			Debug.Log("Unity Ads: shows " + zone);
 			if (options != null && options.resultCallback != null)
-				options.resultCallback(ShowResult.Finished);
+			{
+				GameObject go = new GameObject("UnityAdsResult");
+				Object.DontDestroyOnLoad(go);
+				go.AddComponent<ResultReport>().m_callback = options.resultCallback;
+			}
+		}
+	}
+
+	/// <summary>The SDK's own object: reports the ad finished on its first Update, then goes.</summary>
+	internal class ResultReport : MonoBehaviour
+	{
+		internal Action<ShowResult> m_callback;
+
+		void Update()
+		{
+			Destroy(gameObject);
+			m_callback(ShowResult.Finished);
 		}
 	}
 }
