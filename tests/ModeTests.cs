@@ -31,6 +31,12 @@ public class ModeTests : RoomTest
 		Assert.Equal(time, ws.getTime(0));
 		Assert.Equal(3, ws.getCollectedClock(0));
 		Assert.Equal(40, game.Coins);
+		// The saved statistics count them as time points: version, checksum, deaths, retries, fruits, time points.
+		MemoryStream saved = new MemoryStream();
+		BaseManager<AchievementManager>.Instance.Serialize(saved);
+		saved.Position = 1;
+		CUtils.ReadFromStreamString(saved);
+		Assert.Equal(new[] { 0, 0, 0, 3 }, System.Array.ConvertAll(new int[4], i => CUtils.ReadFromStreamInt(saved)));
 		Assert.Equal("clock2", Press<PopupTimeModeWinScene>(SceneList.PopupTimeModeWin, "BtnPlayAgain").Clock.spriteName);
 
 		// A slower run earns silver in the popup; the best time and its gold stay.
@@ -47,23 +53,6 @@ public class ModeTests : RoomTest
 	{
 		for (int i = 0; i < 50 && At(2.5f, 3.5f).GetComponent<Collectable>().SymbolID != fruit; i++)
 			Frames(1);
-	}
-
-	[Fact]
-	public void TimeModeCountsTimePointsNotFruits()
-	{
-		StartGame().getSavestate(0).setLevelCompleted(0);
-		Ingame("0-0_tm");
-		Play();
-		Frames(16);
-		Finish();
-		// The saved statistics: version, checksum, deaths, retries, fruits, time points.
-		MemoryStream saved = new MemoryStream();
-		BaseManager<AchievementManager>.Instance.Serialize(saved);
-		saved.Position = 1;
-		CUtils.ReadFromStreamString(saved);
-		int[] counts = System.Array.ConvertAll(new int[4], i => CUtils.ReadFromStreamInt(saved));
-		Assert.Equal(new[] { 0, 0, 0, 3 }, counts);
 	}
 
 	[Fact]

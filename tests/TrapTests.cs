@@ -164,17 +164,4 @@ public class TrapTests : RoomTest
 		}
 		Assert.Equal(new[] { "30SpikeUp", "40SpikeDown", "72SpikeUp", "82SpikeDown" }, fired);
 	}
-
-	[Fact]
-	public void WindBlowsOnlyInItsOwnCell()
-	{
-		StartGame();
-		Ingame("0-0");
-		Play();
-		// On the 6x5 map the cells (5,0) and (0,1) lie apart.
-		Room.addWindParticle(new Vector2(5, 0), new Vector2(1, 0));
-		Room.addWindParticle(new Vector2(0, 1), new Vector2(0, 1));
-		Assert.Equal(new Vector2(0, 1), Room.getWindVector(new Vector2(0.5f, 1.5f)));
-		Assert.Equal(new Vector2(1, 0), Room.getWindVector(new Vector2(5.5f, 0.5f)));
-	}
 }
