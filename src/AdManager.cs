@@ -65,6 +65,7 @@ public class AdManager : BaseManager<AdManager> {
 
 	private void OnInterstisialsClosed() {
 		BaseManager<TimeManager>.Instance.IngamePause = m_lastPause;
+		SA_Singleton<AndroidAdMobController>.instance.LoadInterstitialAd();
 	}
 
 	public bool showAd() {
@@ -88,6 +89,7 @@ public class AdManager : BaseManager<AdManager> {
 			if(m_adIsReady) {
 				if((m_curAdType == AdType.All || m_curAdType == AdType.AdMob)) {
 					SA_Singleton<AndroidAdMobController>.instance.ShowInterstitialAd();
+					m_adIsReady = false;
 					ret = true;
 				}
 			}

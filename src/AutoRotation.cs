@@ -16,6 +16,7 @@ public class AutoRotation : MonoBehaviour
 	void Awake()
 	{
 		this.m_myTransform = transform;
+		this.m_startRotation = this.m_myTransform.localEulerAngles;
 		this.m_z = 0;
 	}
 	

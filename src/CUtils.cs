@@ -310,7 +310,7 @@ public static class CUtils
         int length = ReadFromStreamInt(_Stream);
         if (length > 0)
         {
-            if (_Stream.Length - _Stream.Position < length * 2)
+            if (_Stream.Length - _Stream.Position < (long)length * 2)
             {
                 // break package ignore this package
                 _Stream.Position = _Stream.Length;

@@ -99,9 +99,9 @@ public class ControllerInput : MonoBehaviour
 
 						if(button.needPerfectHit())
 						{
-							// Caches the widget for its size; this is only refreshed when there
-							// was none before.
-							if (m_lastWidget == null || hit.collider.gameObject != m_listClicks[ID].GO)
+							// Caches the widget for its size; refreshed when the finger is on
+							// another button.
+							if (m_lastWidget == null || m_lastWidget.gameObject != m_listClicks[ID].GO)
 							{
 								m_lastWidget = m_listClicks[ID].GO.GetComponent<UIWidget>();
 							}

@@ -30,7 +30,8 @@ public class BlinkXTimes : BaseEffectReseter
 		this.m_mySprite = base. GetComponent<tk2dSprite>();
 		this.m_myText = base. GetComponent<tk2dTextMesh>();
 
-		this.m_mySprite.color = new Color(1,1,1,0);
+		if (this.m_mySprite != null)
+			this.m_mySprite.color = new Color(1,1,1,0);
 	}
 
 	void Update()
@@ -62,7 +63,8 @@ public class BlinkXTimes : BaseEffectReseter
 
 		this.m_time = SwitchTime + this.FirstBlink;
 		this.m_remBlinks = this.times;
-		this.m_mySprite.color = new Color(1, 1, 1, 0);
+		if (this.m_mySprite != null)
+			this.m_mySprite.color = new Color(1, 1, 1, 0);
 	}
 }
 

@@ -543,7 +543,7 @@ public class GameManager : BaseManager<GameManager>
 					text2,
 					(text.Length <= 0) ? string.Empty : ";",
 					"m|",
-					this.m_couponMoney
+					int.Parse(array2[1])
 				});
 			}
 			else if (array2[0] == "i")

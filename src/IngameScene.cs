@@ -21,6 +21,7 @@ public class IngameScene : BaseLogic
 	public PowerupIngame[] Powerups;
 
 	private GameObject m_controller = null;
+	private GameObject m_controller2b = null;
 	private UIButton[] m_allController;
 	private byte m_worldID;
 	private byte m_levelID;
@@ -111,11 +112,11 @@ public class IngameScene : BaseLogic
 		}
 		else if (BaseManager<GameManager>.Instance.ControllerType == 2)
 		{
-			m_controller = Instantiate(PrefabController2b) as GameObject;
-			btns = m_controller.GetComponentsInChildren<UIButton>();
+			m_controller2b = Instantiate(PrefabController2b) as GameObject;
+			btns = m_controller2b.GetComponentsInChildren<UIButton>();
 			for(int i=0; i<btns.Length; i++)
 				buttons.Add(btns[i]);
-			configureController(m_controller, !mirrored);
+			configureController(m_controller2b, !mirrored);
 			m_controller = Instantiate(PrefabController2a) as GameObject;
 		}
 		else if (BaseManager<GameManager>.Instance.ControllerType == 3)
@@ -663,6 +664,8 @@ public class IngameScene : BaseLogic
 		}
 		if (m_controller != null)
 			m_controller.SetActive(b && !BaseManager<TimeManager>.Instance.IngamePause);
+		if (m_controller2b != null)
+			m_controller2b.SetActive(b && !BaseManager<TimeManager>.Instance.IngamePause);
 		for(int i = 0; i < m_allController.Length; ++i)
 		{
 			m_allController[i].isEnabled = !isCountdownActive;

@@ -165,12 +165,12 @@ public class LevelListItem : MonoBehaviour
 			// On a locked axis the panel's own position is kept.
 			if (!tScrollView.canMoveHorizontally)
 			{
-				v.x = tPanel.cachedTransform.localPosition.x;
+				v.x = 0;
 			} 
 
 			if (!tScrollView.canMoveVertically)
 			{
-				v.y = tPanel.cachedTransform.localPosition.y;
+				v.y = 0;
 			}
 
 			tScrollView.MoveRelative(v);

@@ -169,6 +169,8 @@ public class MapLoader : MonoBehaviour
 				BaseManager<RoomManager>.Instance.addTrapValues(x, y - h + 1, w, h, delay, period, period2);
 			}
 		}
+		reader.Close();
+		fileStream.Close();
 
 		// Build must follow all SetTile calls to show the tiles.
 		this.m_tilemap.Build ();

@@ -79,8 +79,8 @@ public class PlayerManager : BaseManager<PlayerManager>
     m_startPosition = position;
     if (m_thePlayer != null)
       m_thePlayer.position = new Vector3(position.x, position.y, m_thePlayer.position.z);
-    // Reached even when the player has not been created, which throws if thePlayer is null.
-    thePlayer.setDirection(2);
+    if (thePlayer != null)
+      thePlayer.setDirection(2);
   }
 
   /// <remarks>
@@ -194,6 +194,9 @@ public class PlayerManager : BaseManager<PlayerManager>
       m_maxTime = 60f;
     m_curItem = item;
     m_curTime = m_maxTime;
+    thePlayer.SpeedFactor = 1f;
+    thePlayer.WindInfluenceFactor = 1f;
+    thePlayer.TimeFactor = 1f;
     if (item == InventoryManager.ItemList.Bike)
       thePlayer.SpeedFactor = 1.25f;
     if (item == InventoryManager.ItemList.Broom)

@@ -96,6 +96,13 @@ public class PopupReceiveRewardScene : BaseLogic
         {
             IconSprite.spriteName = "moneyicon1";
             CoinsText.text = value.ToString();
+
+            UISpriteAnimation animation = IconSprite.GetComponent<UISpriteAnimation>();
+
+            if (animation != null)
+            {
+                Destroy(animation);
+            }
         }
         // Pops only after display, so the values shown above are from the current reward.
         rewardParam.pop();

@@ -178,7 +178,7 @@ public class RoomManager : BaseManager<RoomManager>
 			return;
 		m_curTime += TimeManager.Instance.DeltaTime;
 		
-		if (m_curTime >= 0.1f)
+		while (m_curTime >= 0.1f)
 		{
 			m_curTime -= 0.1f;
 			
@@ -350,13 +350,14 @@ public class RoomManager : BaseManager<RoomManager>
 	}
 	
 	/// <summary>
-	/// Callback from MapLoader; b is false when loading failed and nothing else runs.
+	/// Callback from MapLoader; b is false when loading failed, and then only the room object is removed.
 	/// </summary>
 	private void launchRoom(bool b)
 	{
 		if (!b)
 		{
 			Debug.Log("MapLoader was unsuccessful :(");
+			Destroy(m_curRoomObject);
 			return;	
 		}
 		m_curTick = 0;

@@ -109,12 +109,12 @@ public class ShopListItem : MonoBehaviour
 
 			if (!tScrollView.canMoveHorizontally)
 			{
-				v.x = tPanel.cachedTransform.localPosition.x;
+				v.x = 0;
 			} 
 
 			if (!tScrollView.canMoveVertically)
 			{
-				v.y = tPanel.cachedTransform.localPosition.y;
+				v.y = 0;
 			}
 
 			tScrollView.MoveRelative(v);

@@ -159,11 +159,14 @@ public class WorldData
 	}
 
 	/// <summary>
-	/// Old requirement values stay in memory and still feed the hash.
+	/// The values are zeroed too, as a load gives them when no requirements are saved.
 	/// </summary>
 	public void clearRequirements()
 	{
 		this.m_needToUnlock = false;
+		this.m_needFruits = 0;
+		this.m_needTimePoints = 0;
+		this.m_needHighscore = 0;
 	}
 
 	public float getBronzeTime(byte level)

@@ -104,6 +104,16 @@ public class LevelListTests : GameTest
 		Assert.False(items[0].SelectedBorder.activeSelf);
 		Assert.True(items[1].SelectedBorder.activeSelf);
 
+		// In a clipped list that scrolls only vertically, centring keeps the list's x.
+		UIPanel panel = new GameObject("Panel").AddComponent<UIPanel>();
+		panel.clipping = UIDrawCall.Clipping.SoftClip;
+		panel.gameObject.AddComponent<UIScrollView>().canMoveHorizontally = false;
+		panel.transform.localPosition = new Vector3(50f, 0f, 0f);
+		items[1].transform.parent = panel.transform;
+		items[1].transform.localPosition = new Vector3(10f, -100f, 0f);
+		items[1].CenterIt();
+		Assert.Equal(new Vector3(50f, 100f, 0f), panel.transform.localPosition);
+
 		string[] modes = { "PlayNormalMode", "0-1", "PlayTimeMode", "0-1_tm", "PlayHardMode", "0-0_hm" };
 		for (int i = 0; i < modes.Length; i += 2)
 		{
@@ -204,6 +214,22 @@ public class LevelListTests : GameTest
 		for (int i = 0; i < 3; i++)
 			start(ingame);
 		Assert.Equal(2, ads);
+	}
+
+	[Fact]
+	public void AdMobInterstitialIsShownOnce_TheNextIsRequestedWhenItCloses()
+	{
+		StartGame();
+		AdManager ads = BaseManager<AdManager>.Instance;
+		AndroidAdMobController admob = SA_Singleton<AndroidAdMobController>.instance;
+		ads.setAdType(AdManager.AdType.AdMob);
+		Frames(1);
+		admob.OnInterstitialLoaded();
+		Assert.True(ads.showAd());
+		Assert.False(ads.showAd());
+		StringWriter log = KeepLog();
+		admob.OnInterstitialClosed();
+		Assert.Contains("AdMob: interstitial requested", log.ToString());
 	}
 
 	[Fact]

@@ -233,6 +233,22 @@ public class PlayingTests : RoomTest
 		Frames(5);
 		Assert.Equal(1.5f, Player.transform.position.x);
 		Assert.Equal(3.2f, Player.transform.position.y, 3);
+		// Then onto a smaller cross at the screen's centre, a little left of its middle: left.
+		UISprite small = new GameObject("SmallStick").AddComponent<UISprite>();
+		small.SetDimensions(20, 20);
+		small.gameObject.AddComponent<BoxCollider>();
+		small.gameObject.AddComponent<ControllerButton4W>();
+		finger(TouchPhase.Moved, Screen.width / 2f - 5f, Screen.height / 2f);
+		Frames(5);
+		Assert.True(Player.transform.position.x < 1.5f);
+	}
+
+	[Fact]
+	public void PlayerPlacedBeforeItIsCreatedStandsThere()
+	{
+		BaseManager<PlayerManager>.Instance.SetPosition(new Vector2(3.5f, 2.5f));
+		Frames(1);
+		Assert.Equal(new Vector2(3.5f, 2.5f), (Vector2)Player.transform.position);
 	}
 
 	[Fact]

@@ -72,6 +72,18 @@ public class SavingTests : GameTest
 	}
 
 	[Fact]
+	public void WorldDataWithClearedRequirementsReadsBack()
+	{
+		WorldData world = new WorldData(1);
+		world.setRequirements(6, 3, 100);
+		world.clearRequirements();
+		MemoryStream ms = new MemoryStream();
+		world.seralize(ms);
+		ms.Position = 0;
+		Assert.False(new WorldData(ms).NeedToUnlock);
+	}
+
+	[Fact]
 	public void UnreadableSaveResetsTheGameAndKeepsABackup()
 	{
 		string folder = Application.persistentDataPath;

@@ -87,13 +87,18 @@ public class SceneHelperTests : GameTest
 	{
 		StartGame();
 		AutoRotation inGame = Add<AutoRotation>("InGame");
-		AutoRotation inMenu = Add<AutoRotation>("InMenu");
+		// Placed at 30 degrees: it turns on from there.
+		GameObject tilted = new GameObject("InMenu");
+		tilted.transform.localRotation = Quaternion.Euler(new Vector3(0f, 0f, 30f));
+		AutoRotation inMenu = tilted.AddComponent<AutoRotation>();
 		inGame.m_Rotation = inMenu.m_Rotation = 90f;
 		inMenu.m_UnaffectedTime = true;
 		BaseManager<TimeManager>.Instance.IngamePause = true;
 		Frames(1, 0.5f);
 		Assert.Equal(new Vector3(1f, 0f, 0f), inGame.transform.localRotation * new Vector3(1f, 0f, 0f));
-		Assert.Equal(new Vector3(Mathf.Sqrt(0.5f), Mathf.Sqrt(0.5f), 0f), inMenu.transform.localRotation * new Vector3(1f, 0f, 0f));
+		Vector3 turned = inMenu.transform.localRotation * new Vector3(1f, 0f, 0f);
+		Assert.Equal((float)System.Math.Cos(75 * System.Math.PI / 180), turned.x, 4);
+		Assert.Equal((float)System.Math.Sin(75 * System.Math.PI / 180), turned.y, 4);
 	}
 
 	[Fact]

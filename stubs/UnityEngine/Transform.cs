@@ -85,6 +85,24 @@ namespace UnityEngine
 			set { localRotation = m_parent == null ? value : Quaternion.Inverse(m_parent.rotation) * value; }
 		}
 
+		/// <summary>The local rotation in degrees, 0 to 360, in Unity's order (z, then x, then y).</summary>
+		public Vector3 localEulerAngles
+		{
+			get
+			{
+				Quaternion q = localRotation;
+				double x = System.Math.Asin(System.Math.Clamp(2 * (q.w * q.x - q.y * q.z), -1f, 1f));
+				double y = System.Math.Atan2(2 * (q.w * q.y + q.x * q.z), 1 - 2 * (q.x * q.x + q.y * q.y));
+				double z = System.Math.Atan2(2 * (q.w * q.z + q.x * q.y), 1 - 2 * (q.x * q.x + q.z * q.z));
+				return new Vector3(degrees(x), degrees(y), degrees(z));
+			}
+		}
+
+		private static float degrees(double radians)
+		{
+			return (float)((radians * 180 / System.Math.PI + 360) % 360);
+		}
+
 		public Vector3 TransformPoint(Vector3 point)
 		{
 			return position + rotation * Vector3.Scale(lossyScale, point);
