@@ -126,15 +126,15 @@ public class GameManager : BaseManager<GameManager>
 	{
 		TextAsset textAsset = Resources.Load<TextAsset>("Data/cfg");
 		MemoryStream stream = new MemoryStream(textAsset.bytes);
-		byte b = CUtils.ReadFromStreamByte(stream);
-		this.Worlds = new WorldData[(int)b];
-		for (byte b2 = 0; b2 < b; b2 += 1)
+		byte worldCount = CUtils.ReadFromStreamByte(stream);
+		this.Worlds = new WorldData[worldCount];
+		for (byte worldID = 0; worldID < worldCount; worldID += 1)
 		{
-			this.Worlds[(int)b2] = new WorldData(stream);
+			this.Worlds[worldID] = new WorldData(stream);
 		}
-		byte b3 = CUtils.ReadFromStreamByte(stream);
-		this.ShopData = new ShopItemData[(int)b3];
-		for (int i = 0; i < (int)b3; i++)
+		byte shopItemCount = CUtils.ReadFromStreamByte(stream);
+		this.ShopData = new ShopItemData[shopItemCount];
+		for (int i = 0; i < shopItemCount; i++)
 		{
 			this.ShopData[i] = new ShopItemData(stream);
 		}
@@ -213,25 +213,25 @@ public class GameManager : BaseManager<GameManager>
 		{
 			reward = Mathf.FloorToInt((float)reward / 5f) * 5;
 		}
-		int num;
+		int oldPoints;
 		if (isTime)
 		{
-			num = savestate.getCollectedClock((int)level);
+			oldPoints = savestate.getCollectedClock(level);
 		}
 		else
 		{
-			num = savestate.getCollectedFruits((int)level);
+			oldPoints = savestate.getCollectedFruits(level);
 		}
-		int num2 = 0;
-		if (points > num && num < 2)
+		int pointsReward = 0;
+		if (points > oldPoints && oldPoints < 2)
 		{
-			num2 = BaseManager<GameManager>.Instance.Worlds[(int)world].getReward(level) * (Mathf.Min(2, points) - num);
+			pointsReward = BaseManager<GameManager>.Instance.Worlds[world].getReward(level) * (Mathf.Min(2, points) - oldPoints);
 		}
-		if (points > num && points == 3)
+		if (points > oldPoints && points == 3)
 		{
-			item = this.getRandomItem((float)BaseManager<GameManager>.Instance.Worlds[(int)world].getReward(level) / 200f);
+			item = this.getRandomItem(BaseManager<GameManager>.Instance.Worlds[world].getReward(level) / 200f);
 		}
-		reward += num2;
+		reward += pointsReward;
 		Debug.Log(string.Concat(new object[]
 		{
 			"REWARD: ",
@@ -247,70 +247,70 @@ public class GameManager : BaseManager<GameManager>
 		{
 			return 0;
 		}
-		int num = 0;
-		for (int i = 0; i < 9; i++)
+		int reward = 0;
+		for (int i = 0; i < CGlobals.MAX_LEVEL; i++)
 		{
-			num += (int)this.Worlds[(int)world].getReward((byte)i);
+			reward += this.Worlds[world].getReward((byte)i);
 		}
-		float num2 = (float)score / 999999f;
-		num2 *= (float)finishedlevel / 9f;
-		num2 *= 0.5f;
-		num = Mathf.FloorToInt((float)num * num2 / 5f) * 5;
-		if (num < 5)
+		float share = (float)score / CGlobals.MAX_HIGHSCORE;
+		share *= (float)finishedlevel / CGlobals.MAX_LEVEL;
+		share *= 0.5f;
+		reward = Mathf.FloorToInt(reward * share / 5f) * 5;
+		if (reward < 5)
 		{
-			num = 5;
+			reward = 5;
 		}
-		return num;
+		return reward;
 	}
 
 	public int calcScore(bool survived, byte level, byte[] fruits)
 	{
-		int num = 0;
+		int score = 0;
 		if (survived)
 		{
-			num += 5000;
+			score += 5000;
 		}
 		if (level == 8)
 		{
-			num += 3333;
+			score += 3333;
 		}
 		if (fruits.Length > 0)
 		{
-			num += 1000;
+			score += 1000;
 		}
 		if (fruits.Length > 1)
 		{
-			num += 1000;
+			score += 1000;
 		}
 		if (fruits.Length > 2)
 		{
-			num += 3000;
+			score += 3000;
 		}
 		for (int i = 0; i < fruits.Length; i++)
 		{
-			int num2 = 1000 + 500 * (int)fruits[i];
-			int num3 = 0;
+			int fruitScore = 1000 + 500 * fruits[i];
+			int sameFruits = 0;
 			for (int j = 0; j < fruits.Length; j++)
 			{
 				if (fruits[j] == fruits[i])
 				{
-					num3++;
+					sameFruits++;
 				}
 			}
-			num2 *= num3;
-			num += num2;
+			fruitScore *= sameFruits;
+			score += fruitScore;
 		}
-		num = (int)((float)num * (1f + (float)level * 0.25f));
-		return num;
+		score = (int)(score * (1f + level * 0.25f));
+		return score;
 	}
 
 	public ShopItemData getShopItem(int id)
 	{
 		for (int i = 0; i < this.ShopData.Length; i++)
 		{
-			if (this.ShopData[(int)i].ID == id)
+			if (this.ShopData[i].ID == id)
 			{
-				return this.ShopData[(int)i];
+				return this.ShopData[i];
 			}
 		}
 		return null;
@@ -353,45 +353,45 @@ public class GameManager : BaseManager<GameManager>
 
 	public InventoryManager.ItemList getRandomItem(float magicfind)
 	{
-		int num = 24;
-		int num2 = UnityEngine.Random.Range(0, num + 1);
-		bool flag = true;
-		while (num2 < num && flag)
+		int maxRoll = 24;
+		int roll = UnityEngine.Random.Range(0, maxRoll + 1);
+		bool rollOn = true;
+		while (roll < maxRoll && rollOn)
 		{
 			if (UnityEngine.Random.value < magicfind)
 			{
-				num2++;
+				roll++;
 			}
 			else
 			{
-				flag = false;
+				rollOn = false;
 			}
 		}
-		if (num2 >= 0 && num2 <= 4)
+		if (roll >= 0 && roll <= 4)
 		{
 			return InventoryManager.ItemList.Crane;
 		}
-		if (num2 >= 5 && num2 <= 9)
+		if (roll >= 5 && roll <= 9)
 		{
 			return InventoryManager.ItemList.Bike;
 		}
-		if (num2 >= 10 && num2 <= 13)
+		if (roll >= 10 && roll <= 13)
 		{
 			return InventoryManager.ItemList.Barrel;
 		}
-		if (num2 >= 14 && num2 <= 17)
+		if (roll >= 14 && roll <= 17)
 		{
 			return InventoryManager.ItemList.Wings;
 		}
-		if (num2 >= 18 && num2 <= 21)
+		if (roll >= 18 && roll <= 21)
 		{
 			return InventoryManager.ItemList.Statue;
 		}
-		if (num2 >= 22 && num2 <= 23)
+		if (roll >= 22 && roll <= 23)
 		{
 			return InventoryManager.ItemList.Token;
 		}
-		if (num2 >= 24 && num2 <= 24)
+		if (roll >= 24 && roll <= 24)
 		{
 			return InventoryManager.ItemList.Broom;
 		}
