@@ -211,7 +211,7 @@ public class GameManager : BaseManager<GameManager>
 		}
 		else
 		{
-			reward = Mathf.FloorToInt((float)reward / 5f) * 5;
+			reward = Mathf.FloorToInt(reward / 5f) * 5;
 		}
 		int oldPoints;
 		if (isTime)
@@ -400,17 +400,16 @@ public class GameManager : BaseManager<GameManager>
 
 	public void LoadGame()
 	{
-		MemoryStream memoryStream = null;
-		memoryStream = CUtils.readPersistentFile("profile.dat");
+		MemoryStream memoryStream = CUtils.readPersistentFile("profile.dat");
 		if (memoryStream != null)
 		{
-			byte b = CUtils.ReadFromStreamByte(memoryStream);
-			if (b < 10 || b > 11)
+			byte version = CUtils.ReadFromStreamByte(memoryStream);
+			if (version < 10 || version > 11)
 			{
-				throw new OutOfDateException("Savegame has invalid version " + b);
+				throw new OutOfDateException("Savegame has invalid version " + version);
 			}
-			string value = CUtils.ReadFromStreamString(memoryStream);
-			if (b == 10)
+			string checksum = CUtils.ReadFromStreamString(memoryStream);
+			if (version == 10)
 			{
 				this.m_coins = CUtils.ReadFromStreamInt(memoryStream);
 			}
@@ -418,8 +417,8 @@ public class GameManager : BaseManager<GameManager>
 			{
 				this.m_coins.SetEncrypted(CUtils.ReadFromStreamInt(memoryStream));
 			}
-			byte b2 = CUtils.ReadFromStreamByte(memoryStream);
-			for (int i = 0; i < (int)b2; i++)
+			byte saveStateCount = CUtils.ReadFromStreamByte(memoryStream);
+			for (int i = 0; i < saveStateCount; i++)
 			{
 				this.m_saveStates.Add(new GameManager.WorldSavestate(memoryStream));
 			}
@@ -428,11 +427,11 @@ public class GameManager : BaseManager<GameManager>
 			this.m_inputMirror = CUtils.ReadFromStreamBool(memoryStream);
 			this.m_controllerType = CUtils.ReadFromStreamByte(memoryStream);
 			this.m_controllerScale = CUtils.ReadFromStreamByte(memoryStream);
-			byte b3 = CUtils.ReadFromStreamByte(memoryStream);
+			byte characterID = CUtils.ReadFromStreamByte(memoryStream);
 			BaseManager<InventoryManager>.Instance.DeSerialize(memoryStream);
 			BaseManager<AchievementManager>.Instance.Deserialize(memoryStream);
-			BaseManager<PlayerManager>.Instance.setCharacter(b3);
-			if (value != this.calcChecksum())
+			BaseManager<PlayerManager>.Instance.setCharacter(characterID);
+			if (checksum != this.calcChecksum())
 			{
 				CDebug.LogError("Checksum error -.-");
 			}
@@ -524,36 +523,34 @@ public class GameManager : BaseManager<GameManager>
 		string text = string.Empty;
 		this.m_couponMoney = 0;
 		this.m_couponItems.Clear();
-		string[] array = couponText.Split(new char[]
+		string[] entries = couponText.Split(new char[]
 		{
 			';'
 		});
-		for (int i = 0; i < array.Length; i++)
+		for (int i = 0; i < entries.Length; i++)
 		{
-			string[] array2 = array[i].Split(new char[]
+			string[] entry = entries[i].Split(new char[]
 			{
 				'|'
 			});
-			if (array2[0] == "m")
+			if (entry[0] == "m")
 			{
-				this.m_couponMoney = (int)this.m_couponMoney + int.Parse(array2[1]);
-				string text2 = text;
+				this.m_couponMoney = (int)this.m_couponMoney + int.Parse(entry[1]);
 				text = string.Concat(new object[]
 				{
-					text2,
+					text,
 					(text.Length <= 0) ? string.Empty : ";",
 					"m|",
-					int.Parse(array2[1])
+					int.Parse(entry[1])
 				});
 			}
-			else if (array2[0] == "i")
+			else if (entry[0] == "i")
 			{
-				InventoryManager.ItemList itemList = (InventoryManager.ItemList)int.Parse(array2[1]);
+				InventoryManager.ItemList itemList = (InventoryManager.ItemList)int.Parse(entry[1]);
 				this.m_couponItems.Add(itemList);
-				string text2 = text;
 				text = string.Concat(new object[]
 				{
-					text2,
+					text,
 					(text.Length <= 0) ? string.Empty : ";",
 					"i|",
 					(int)itemList,
@@ -561,21 +558,20 @@ public class GameManager : BaseManager<GameManager>
 					itemList.ToString()
 				});
 			}
-			else if (array2[0] == "r")
+			else if (entry[0] == "r")
 			{
-				InventoryManager.ItemList itemList2 = this.getRandomItem((float)int.Parse(array2[1]) / 200f);
-				this.m_couponItems.Add(itemList2);
-				string text2 = text;
+				InventoryManager.ItemList randomItem = this.getRandomItem(int.Parse(entry[1]) / 200f);
+				this.m_couponItems.Add(randomItem);
 				text = string.Concat(new object[]
 				{
-					text2,
+					text,
 					(text.Length <= 0) ? string.Empty : ";",
 					"r|",
-					int.Parse(array2[1]),
+					int.Parse(entry[1]),
 					"::",
-					(int)itemList2,
+					(int)randomItem,
 					"-",
-					itemList2.ToString()
+					randomItem.ToString()
 				});
 			}
 		}
@@ -610,8 +606,8 @@ public class GameManager : BaseManager<GameManager>
 		{
 			return false;
 		}
-		bool flag = PlayerPrefs.GetInt("hint_" + text, 0) == 1;
-		if (flag)
+		bool alreadyShown = PlayerPrefs.GetInt("hint_" + text, 0) == 1;
+		if (alreadyShown)
 		{
 			return false;
 		}
@@ -626,64 +622,64 @@ public class GameManager : BaseManager<GameManager>
 
 	private string getHintSprite(string id)
 	{
-		bool flag = false;
+		bool hasHint = false;
 		if (id == "1-1")
 		{
-			flag = true;
+			hasHint = true;
 		}
 		if (id == "1-2")
 		{
-			flag = true;
+			hasHint = true;
 		}
 		if (id == "1-3")
 		{
-			flag = true;
+			hasHint = true;
 		}
 		if (id == "1-4")
 		{
-			flag = true;
+			hasHint = true;
 		}
 		if (id == "1-4T")
 		{
-			flag = true;
+			hasHint = true;
 		}
 		if (id == "1-5")
 		{
-			flag = true;
+			hasHint = true;
 		}
 		if (id == "1-6")
 		{
-			flag = true;
+			hasHint = true;
 		}
 		if (id == "1-7")
 		{
-			flag = true;
+			hasHint = true;
 		}
 		if (id == "1-8")
 		{
-			flag = true;
+			hasHint = true;
 		}
 		if (id == "1-9")
 		{
-			flag = true;
+			hasHint = true;
 		}
 		if (id == "2-1")
 		{
-			flag = true;
+			hasHint = true;
 		}
 		if (id == "2-7")
 		{
-			flag = true;
+			hasHint = true;
 		}
 		if (id == "3-1")
 		{
-			flag = true;
+			hasHint = true;
 		}
 		if (id == "4-1")
 		{
-			flag = true;
+			hasHint = true;
 		}
-		if (flag)
+		if (hasHint)
 		{
 			if (id == "1-1")
 			{
