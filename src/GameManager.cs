@@ -784,57 +784,57 @@ public class GameManager : BaseManager<GameManager>
 
 	public byte getNbOfUnlockedWorlds()
 	{
-		byte b = 0;
+		byte count = 0;
 		for (int i = 0; i < BaseManager<GameManager>.Instance.Worlds.Length; i++)
 		{
 			GameManager.WorldSavestate savestate = this.getSavestate((byte)i);
 			if (!savestate.Unlocked)
 			{
-				return b;
+				return count;
 			}
-			b += 1;
+			count += 1;
 		}
-		return b;
+		return count;
 	}
 
 	public short getNbOfCompletedLevel()
 	{
-		short num = 0;
+		short count = 0;
 		for (int i = 0; i < this.m_saveStates.Count; i++)
 		{
-			num = (short)((int)num + this.m_saveStates[i].getLevelCompleted());
+			count = (short)(count + this.m_saveStates[i].getLevelCompleted());
 		}
-		return num;
+		return count;
 	}
 
 	public short getNbOfCollectedFruits()
 	{
-		short num = 0;
+		short count = 0;
 		for (int i = 0; i < this.m_saveStates.Count; i++)
 		{
-			num = (short)((int)num + this.m_saveStates[i].getAllCollectedFruits());
+			count = (short)(count + this.m_saveStates[i].getAllCollectedFruits());
 		}
-		return num;
+		return count;
 	}
 
 	public short getNbOfTimePoints()
 	{
-		short num = 0;
+		short count = 0;
 		for (int i = 0; i < this.m_saveStates.Count; i++)
 		{
-			num = (short)((int)num + this.m_saveStates[i].getTimePoints());
+			count = (short)(count + this.m_saveStates[i].getTimePoints());
 		}
-		return num;
+		return count;
 	}
 
 	public int getAccumulatedHighscore()
 	{
-		int num = 0;
+		int highscore = 0;
 		for (int i = 0; i < this.m_saveStates.Count; i++)
 		{
-			num += this.m_saveStates[i].getHighscore();
+			highscore += this.m_saveStates[i].getHighscore();
 		}
-		return num;
+		return highscore;
 	}
 
 	public void unlockWorld(byte worldID)
@@ -906,12 +906,12 @@ public class GameManager : BaseManager<GameManager>
 
 		public WorldSavestate(MemoryStream ms) : this()
 		{
-			byte b = CUtils.ReadFromStreamByte(ms);
-			if (b < 10 || b > 11)
+			byte version = CUtils.ReadFromStreamByte(ms);
+			if (version < 10 || version > 11)
 			{
 				throw new OutOfDateException("Savestate error");
 			}
-			if (b == 10)
+			if (version == 10)
 			{
 				this.m_ID = CUtils.ReadFromStreamByte(ms);
 				this.m_forceUnlock = CUtils.ReadFromStreamBool(ms);
@@ -1040,15 +1040,15 @@ public class GameManager : BaseManager<GameManager>
 
 		public short getLevelCompleted()
 		{
-			short num = 0;
+			short count = 0;
 			for (int i = 0; i < this.m_completed.Length; i++)
 			{
 				if (this.m_completed[i])
 				{
-					num += 1;
+					count += 1;
 				}
 			}
-			return num;
+			return count;
 		}
 
 		public bool isLevelCompleted(int k)
@@ -1072,12 +1072,12 @@ public class GameManager : BaseManager<GameManager>
 
 		public short getAllCollectedFruits()
 		{
-			short num = 0;
+			short count = 0;
 			for (int i = 0; i < this.m_collectedFruits.Length; i++)
 			{
-				num += (short)this.m_collectedFruits[i];
+				count += (short)this.m_collectedFruits[i];
 			}
-			return num;
+			return count;
 		}
 
 		public short getCollectedFruits(int k)
@@ -1101,12 +1101,12 @@ public class GameManager : BaseManager<GameManager>
 
 		public short getTimePoints()
 		{
-			short num = 0;
+			short count = 0;
 			for (int i = 0; i < this.m_clockValue.Length; i++)
 			{
-				num += (short)this.m_clockValue[i];
+				count += (short)this.m_clockValue[i];
 			}
-			return num;
+			return count;
 		}
 
 		public byte getCollectedClock(int k)
