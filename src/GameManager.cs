@@ -872,22 +872,22 @@ public class GameManager : BaseManager<GameManager>
 		private WorldSavestate()
 		{
 			this.m_ID = 0;
-			this.m_completed = new ObscuredBool[9];
+			this.m_completed = new ObscuredBool[CGlobals.MAX_LEVEL];
 			for (int i = 0; i < this.m_completed.Length; i++)
 			{
 				this.m_completed[i] = false;
 			}
-			this.m_collectedFruits = new ObscuredByte[9];
+			this.m_collectedFruits = new ObscuredByte[CGlobals.MAX_LEVEL];
 			for (int j = 0; j < this.m_collectedFruits.Length; j++)
 			{
 				this.m_collectedFruits[j] = 0;
 			}
-			this.m_neededTime = new ObscuredFloat[9];
+			this.m_neededTime = new ObscuredFloat[CGlobals.MAX_LEVEL];
 			for (int k = 0; k < this.m_neededTime.Length; k++)
 			{
 				this.m_neededTime[k] = 0f;
 			}
-			this.m_clockValue = new ObscuredByte[9];
+			this.m_clockValue = new ObscuredByte[CGlobals.MAX_LEVEL];
 			for (int l = 0; l < this.m_clockValue.Length; l++)
 			{
 				this.m_clockValue[l] = 0;
@@ -1144,7 +1144,7 @@ public class GameManager : BaseManager<GameManager>
 
 		public void setHighscore(int score)
 		{
-			if (score < 0 || score > 999999)
+			if (score < 0 || score > CGlobals.MAX_HIGHSCORE)
 			{
 				return;
 			}
