@@ -130,20 +130,20 @@ public class CameraManager : BaseManager<CameraManager> {
 	public void UpdateRoomName(string newText) {
 		// Expects two numbers separated by '-' or '_', zero based; for example "2_4" shows as
 		// "3-5".
-		string[] levelnumber = newText.Split(new char[]{'-', '_'});
-		int tmp = int.Parse(levelnumber[0]) + 1;
-		int tmp2 = int.Parse(levelnumber[1]) + 1;
-		m_roomNameText.text = string.Format(Localization.Get("IngameRoomNumber"), (tmp + "-" + tmp2));
+		string[] ids = newText.Split(new char[]{'-', '_'});
+		int worldNumber = int.Parse(ids[0]) + 1;
+		int levelNumber = int.Parse(ids[1]) + 1;
+		m_roomNameText.text = string.Format(Localization.Get("IngameRoomNumber"), (worldNumber + "-" + levelNumber));
 	}
 
 	public void UpdateCollectables() {
-		bool drawCols = (BaseManager<RoomManager>.Instance.IsTimeRoom == false && BaseManager<RoomManager>.Instance.Active);
+		bool drawCollectables = (BaseManager<RoomManager>.Instance.IsTimeRoom == false && BaseManager<RoomManager>.Instance.Active);
 
 		for(int i = 0; i < m_collectables.Length; i++) {
 			// Slots beyond the room's collectable count stay hidden; uncollected ones are drawn at
 			// quarter opacity.
-			m_collectables[i].gameObject.SetActive(drawCols && i < BaseManager<RoomManager>.Instance.NbOfCollectables);
-			if(drawCols) {
+			m_collectables[i].gameObject.SetActive(drawCollectables && i < BaseManager<RoomManager>.Instance.NbOfCollectables);
+			if(drawCollectables) {
 				m_collectables[i].color = (BaseManager<RoomManager>.Instance.CollectedSymbols > i ? new Color(1.0f, 1.0f, 1.0f, 1.0f) : new Color(1.0f, 1.0f, 1.0f, 0.25f));
 			}
 		}
@@ -177,21 +177,21 @@ public class CameraManager : BaseManager<CameraManager> {
 	}
 
 	private void updateSymbols() {
-		byte[] cs = BaseManager<RoomManager>.Instance.CollectedSymbolList;
+		byte[] collectedSymbols = BaseManager<RoomManager>.Instance.CollectedSymbolList;
 
 		for(int i = 0; i < m_collectables.Length; i++) {
 			// Collected symbols fill the first slots, and the rest show the current placeholder
 			// symbol.
-			if(i < cs.Length) {
-				m_collectables[i].SetSprite("symbol" + cs[i]);
+			if(i < collectedSymbols.Length) {
+				m_collectables[i].SetSprite("symbol" + collectedSymbols[i]);
 			} else {
 				m_collectables[i].SetSprite("symbol" + m_lastRandomSymbolID);
 			}
 		}
 	}
 
-	public void ShowTimer(bool b) {
-		m_timerText.gameObject.SetActive(b);
+	public void ShowTimer(bool visible) {
+		m_timerText.gameObject.SetActive(visible);
 	}
 
 	public void UpdateTimer(float time) {
@@ -200,7 +200,7 @@ public class CameraManager : BaseManager<CameraManager> {
 		m_timerText.text = CUtils.Format("{0:0.0}", Mathf.Ceil(10.0f * time) / 10.0f);
 	}
 
-	public void SetCamera(bool b) {
-		theCameraGO.SetActive(b);
+	public void SetCamera(bool active) {
+		theCameraGO.SetActive(active);
 	}
 }

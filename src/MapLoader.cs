@@ -88,7 +88,7 @@ public class MapLoader : MonoBehaviour
 		this.m_tilemap.height = height;
 
 		//xml read + load tiles
-		for (int layerz = 0; layerz < this.m_tilemap.Layers.Length; layerz++)
+		for (int layer = 0; layer < this.m_tilemap.Layers.Length; layer++)
 		{
 			reader.ReadToFollowing("layer");
 
@@ -104,7 +104,7 @@ public class MapLoader : MonoBehaviour
 
 					// Tiled counts rows from the top, the tile map from the bottom, so rows are
 					// flipped.
-					drawToTilemap(x, height - y - 1, layerz, mapID);
+					drawToTilemap(x, height - y - 1, layer, mapID);
 				}
 			}
 		}
@@ -152,16 +152,16 @@ public class MapLoader : MonoBehaviour
 					
 					if (reader.Name == "property")
 					{
-						string name2 = reader.GetAttribute("name");
+						string propertyName = reader.GetAttribute("name");
 
 						// Property names match regardless of case.
-						if (name2.ToLower () == "delay")
+						if (propertyName.ToLower () == "delay")
 							delay = int.Parse(reader.GetAttribute("value"));
 						
-						if (name2.ToLower () == "period")
+						if (propertyName.ToLower () == "period")
 							period = int.Parse(reader.GetAttribute("value"));
 
-						if (name2.ToLower () == "period2")
+						if (propertyName.ToLower () == "period2")
 							period2 = int.Parse(reader.GetAttribute("value"));
 					}
                 }
@@ -185,11 +185,11 @@ public class MapLoader : MonoBehaviour
 		if (tileName == string.Empty)
 			return;
 
-		int mapSPid = this.m_tilemap.SpriteCollectionInst.GetSpriteIdByName(tileName);
+		int spriteId = this.m_tilemap.SpriteCollectionInst.GetSpriteIdByName(tileName);
 		// Names missing from the sprite collection are skipped.
-		if (mapSPid < 0)
+		if (spriteId < 0)
 			return;
-		this.m_tilemap.SetTile(x, y, layer, mapSPid);
+		this.m_tilemap.SetTile(x, y, layer, spriteId);
 	}
 
 	/// <summary>
