@@ -85,32 +85,32 @@ public class PackageListScreenshotHelper : MonoBehaviour
         this.setCrown(ws.getHighscore(), 999999, this.CroneHighScore, 3);
     }
     /// <summary>
-    /// Shows a crown by the fraction a/b: at d, 2d and 3d, with d 0.33 or 0.3 for mode 3. Example:
-    /// 9 of 27 fruits is 0.333, which reaches 0.33 and gives crown0. Below d the sprite is hidden
-    /// and its name is left as it was.
+    /// Shows a crown by the fraction value/target: at one, two and three tier steps, with the step
+    /// 0.33 or 0.3 for mode 3. Example: 9 of 27 fruits is 0.333, which reaches 0.33 and gives
+    /// crown0. Below one step the sprite is hidden and its name is left as it was.
     /// </summary>
-    private void setCrown(int a, int b, UISprite sprite, byte mode)
+    private void setCrown(int value, int target, UISprite sprite, byte mode)
     {
-        float c = (float)a / (float)b;
-        float d = 0.33f;
+        float ratio = (float)value / (float)target;
+        float tierStep = 0.33f;
         if (mode == 3)
         {
-            d = 0.3f;
+            tierStep = 0.3f;
         }
-        sprite.gameObject.SetActive(c >= 1f * d);
-        // With d 0.33, 3d is 0.99, so the top crown comes slightly before the full total; for the
-        // high score 0.9 is enough.
-        if (c >= 3f * d)
+        sprite.gameObject.SetActive(ratio >= 1f * tierStep);
+        // With a step of 0.33, three steps are 0.99, so the top crown comes slightly before the
+        // full total; for the high score 0.9 is enough.
+        if (ratio >= 3f * tierStep)
         {
             sprite.spriteName = "crown2";
             return;
         }
-        if(c >= 2f * d)
+        if(ratio >= 2f * tierStep)
         {
             sprite.spriteName = "crown1";
             return;
         }
-        if (c >= 1f * d)
+        if (ratio >= 1f * tierStep)
         {
             sprite.spriteName = "crown0";
             return;

@@ -470,28 +470,28 @@ public class PackageListScene : BaseLogic
 	/// Crown tiers are thirds of the target, e.g. 18 of 27 fruits is 0.67 of it and gets crown1;
 	/// highscore uses steps of 0.3 so crown2 needs 90%.
 	/// </summary>
-	private void setCrown(int a, int b, UISprite sprite, byte mode)
+	private void setCrown(int value, int target, UISprite sprite, byte mode)
 	{
-		float ratio = (float) a / (float) b;
-		float full = 0.33f;
+		float ratio = (float) value / (float) target;
+		float tierStep = 0.33f;
 		
 		if (mode == 3)
 		{
-			full = 0.3f;
+			tierStep = 0.3f;
 		}
 		
 		// Below the first tier the crown is hidden and its sprite left as it was.
-		sprite.gameObject.SetActive(ratio >= 1f * full);
+		sprite.gameObject.SetActive(ratio >= 1f * tierStep);
 		
-		if (ratio >= 3f * full)
+		if (ratio >= 3f * tierStep)
 		{
 			sprite.spriteName = "crown2";
 		}
-		else if (ratio >= 2f * full)
+		else if (ratio >= 2f * tierStep)
 		{
 			sprite.spriteName = "crown1";
 		}
-		else if (ratio >= 1f * full)
+		else if (ratio >= 1f * tierStep)
 		{
 			sprite.spriteName = "crown0";
 		}
