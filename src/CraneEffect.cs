@@ -76,12 +76,12 @@ public class CraneEffect : BaseEffectReseter {
 	
 	private bool isGrabbing;
 	
-	private void setIsGrabbing(bool b)
+	private void setIsGrabbing(bool grabbing)
 	{
-		isGrabbing = b;
-		CraneClose.SetActive(b);
-		CraneOpen.SetActive(!b);
-		Character.SetActive(b);
+		isGrabbing = grabbing;
+		CraneClose.SetActive(grabbing);
+		CraneOpen.SetActive(!grabbing);
+		Character.SetActive(grabbing);
 	}
 	
 	public override void ResetMe ()

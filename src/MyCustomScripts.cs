@@ -154,16 +154,16 @@ public class tk2DSpriteAdjust : MonoBehaviour
         // Above 1 on screens wider than 16:9, e.g. 2560x1080 gives 1.33 and x is scaled up; on
         // narrower screens the second factor is above 1 and y is scaled instead, e.g. 1024x768
         // gives 1.33.
-        float scaleFactor4x3 = ((float)nativeY / (float)Screen.height) * Screen.width / nativeX;
-        float scaleFactor16x10 = ((float)nativeX / (float)Screen.width) * Screen.height / nativeY;
+        float xScale = ((float)nativeY / (float)Screen.height) * Screen.width / nativeX;
+        float yScale = ((float)nativeX / (float)Screen.width) * Screen.height / nativeY;
         
-        if (scaleFactor4x3> 1)
+        if (xScale> 1)
         {
-            this.transform.position = new Vector3(this.transform.position.x * scaleFactor4x3, this.transform.position.y, this.transform.position.z);
+            this.transform.position = new Vector3(this.transform.position.x * xScale, this.transform.position.y, this.transform.position.z);
         }
-        else if (scaleFactor16x10 > 1)
+        else if (yScale > 1)
         {
-            this.transform.position = new Vector3(this.transform.position.x, this.transform.position.y * scaleFactor16x10, this.transform.position.z);
+            this.transform.position = new Vector3(this.transform.position.x, this.transform.position.y * yScale, this.transform.position.z);
         }
 
         GameObject.Destroy(this);

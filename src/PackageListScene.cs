@@ -427,29 +427,29 @@ public class PackageListScene : BaseLogic
 			else
 			{
 				// Locked
-				bool v = ws.enoughFruits(); 
-				string s = String.Empty;
+				bool enough = ws.enoughFruits(); 
+				string digitPattern = String.Empty;
 				
-				ContainerFruitsLocked.SetActive(!v);
-				ContainerFruitsUnlocked.SetActive(v);
+				ContainerFruitsLocked.SetActive(!enough);
+				ContainerFruitsUnlocked.SetActive(enough);
 				
-				if (!v)
+				if (!enough)
 				{
 					// Pads the fruit count to the digit count of the requirement, e.g. need 120
 					// and have 7 shows "007".
-					s = new String('0', BaseManager<GameManager>.Instance.Worlds[currentWorldID].NeedFruits.ToString().Length);
-					LblFruitsHave.text = CUtils.Format("{0:" + s + "}", BaseManager<GameManager>.Instance.getNbOfCollectedFruits());
+					digitPattern = new String('0', BaseManager<GameManager>.Instance.Worlds[currentWorldID].NeedFruits.ToString().Length);
+					LblFruitsHave.text = CUtils.Format("{0:" + digitPattern + "}", BaseManager<GameManager>.Instance.getNbOfCollectedFruits());
 					LblFruitsNeed.text = BaseManager<GameManager>.Instance.Worlds[currentWorldID].NeedFruits.ToString();
 				}
 				
-				v = ws.enoughTimePoints();
-				ContainerTimePointsLocked.SetActive(!v);
-				ContainerTimePointsUnlocked.SetActive(v);
+				enough = ws.enoughTimePoints();
+				ContainerTimePointsLocked.SetActive(!enough);
+				ContainerTimePointsUnlocked.SetActive(enough);
 				
-				if (!v)
+				if (!enough)
 				{
-					s = new String('0', BaseManager<GameManager>.Instance.Worlds[currentWorldID].NeedTimePoints.ToString().Length);
-					LblTimePointsHave.text = CUtils.Format("{0:" + s + "}", BaseManager<GameManager>.Instance.getNbOfTimePoints());
+					digitPattern = new String('0', BaseManager<GameManager>.Instance.Worlds[currentWorldID].NeedTimePoints.ToString().Length);
+					LblTimePointsHave.text = CUtils.Format("{0:" + digitPattern + "}", BaseManager<GameManager>.Instance.getNbOfTimePoints());
 					LblTimePointsNeed.text = BaseManager<GameManager>.Instance.Worlds[currentWorldID].NeedTimePoints.ToString();
 				}
 			}

@@ -56,10 +56,10 @@ public class PowerupListItem : MonoBehaviour
 			tAnim.Reset();
 		}
 
-		int t = BaseManager<InventoryManager>.Instance.getItemInPocket(m_sid.getItemType(0), false);
-		MyAmount.text = CUtils.Format(Localization.Get("AmountFormat"), t);
+		int amount = BaseManager<InventoryManager>.Instance.getItemInPocket(m_sid.getItemType(0), false);
+		MyAmount.text = CUtils.Format(Localization.Get("AmountFormat"), amount);
 
 		// Dragging is allowed only while at least one is in the pocket.
-		DragCollider.enabled = t > 0;
+		DragCollider.enabled = amount > 0;
 	}
 }

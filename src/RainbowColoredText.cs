@@ -92,9 +92,9 @@ public class RainbowColoredText : MonoBehaviour {
 				return;
 			
 			// A TweenColor on the same object would keep writing colour after the restore below.
-			TweenColor col = gameObject.GetComponent<TweenColor>();
-			if (col != null)
-				Destroy(col);
+			TweenColor tween = gameObject.GetComponent<TweenColor>();
+			if (tween != null)
+				Destroy(tween);
 			
 			if (m_label != null) {
 				m_label.color = m_startColor[0];

@@ -31,8 +31,8 @@ public class TrapDartEye : MonoBehaviour
 		BaseManager<AudioManager>.Instance.PlaySound (AudioManager.AudioFile.SE_LaserLaunch, BaseManager<PlayerManager>.Instance.calcSoundVolume ((Vector2)this.m_myTransform.position));
 
 		// Dart inherits the eye's rotation, which LaunchInDirection turns into its flight axis.
-		GameObject pro = BaseManager<EffectManager>.Instance.SpawnEffectAt (this.m_myTransform.position, this.m_myTransform.rotation, EffectManager.EffectList.TrapDartProjectile);
-		TrapDartProjectile trapDart = pro.GetComponent<TrapDartProjectile> ();
+		GameObject projectile = BaseManager<EffectManager>.Instance.SpawnEffectAt (this.m_myTransform.position, this.m_myTransform.rotation, EffectManager.EffectList.TrapDartProjectile);
+		TrapDartProjectile trapDart = projectile.GetComponent<TrapDartProjectile> ();
 
 		// Re-launch is needed because a pooled effect keeps the direction from its previous use.
 		if (trapDart != null)

@@ -22,13 +22,13 @@ public class XScaleModifayer : MonoBehaviour {
 		Rect rect = PreviewScreenUtil.getObjectBounds(gameObject);
 		
 		// XMaxSize is a percentage of screen width: 10 on a 1080-pixel screen gives 108.
-		float newwidth = (Screen.width / 100f * XMaxSize);
+		float targetWidth = (Screen.width / 100f * XMaxSize);
 		
-		if(rect.width < newwidth && scaleDownOnly)
+		if(rect.width < targetWidth && scaleDownOnly)
 			return;
 
-		float scaleaddon = newwidth / rect.width;
+		float scaleFactor = targetWidth / rect.width;
 
-		transform.localScale = transform.localScale * scaleaddon;
+		transform.localScale = transform.localScale * scaleFactor;
 	}
 }
