@@ -28,7 +28,7 @@ public class TrapDartEye : MonoBehaviour
 		if (BaseManager<RoomManager>.Instance.IsRoomBlocked || BaseManager<RoomManager>.Instance.TrapPause)
 			return;
 
-		BaseManager<AudioManager>.Instance.PlaySound (AudioManager.AudioFile.SE_LaserLaunch, BaseManager<PlayerManager>.Instance.calcSoundVolume ((Vector2)this.m_myTransform.position));
+		BaseManager<AudioManager>.Instance.PlaySound (AudioManager.AudioFile.SE_LaserLaunch, BaseManager<PlayerManager>.Instance.calcSoundVolume (this.m_myTransform.position));
 
 		// Dart inherits the eye's rotation, which LaunchInDirection turns into its flight axis.
 		GameObject projectile = BaseManager<EffectManager>.Instance.SpawnEffectAt (this.m_myTransform.position, this.m_myTransform.rotation, EffectManager.EffectList.TrapDartProjectile);
