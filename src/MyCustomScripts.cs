@@ -72,17 +72,17 @@ public class PackageListScreenshotHelper : MonoBehaviour
 
         // Totals are fixed here: 9 levels, 27 fruits and 27 time points per world, 999999 for the
         // high score.
-        this.ValueLevels.text = ws.getLevelCompleted() + "/" + 9;
-        this.setCrown(ws.getLevelCompleted(), 9, this.CroneLevels, 0);
+        this.ValueLevels.text = ws.getLevelCompleted() + "/" + CGlobals.MAX_LEVEL;
+        this.setCrown(ws.getLevelCompleted(), CGlobals.MAX_LEVEL, this.CroneLevels, 0);
 
-        this.ValueFruits.text = CUtils.Format("{0:00}", new object[] { ws.getAllCollectedFruits() }) + "/" + 27;
-        this.setCrown(ws.getAllCollectedFruits(), 27, this.CroneFruits, 1);
+        this.ValueFruits.text = CUtils.Format("{0:00}", new object[] { ws.getAllCollectedFruits() }) + "/" + CGlobals.MAX_FRUITS;
+        this.setCrown(ws.getAllCollectedFruits(), CGlobals.MAX_FRUITS, this.CroneFruits, 1);
 
-        this.ValueTimePoints.text = CUtils.Format("{0:00}", new object[] { ws.getTimePoints() }) + "/" + 27;
-        this.setCrown(ws.getTimePoints(), 27, this.CroneTimePoints, 2);
+        this.ValueTimePoints.text = CUtils.Format("{0:00}", new object[] { ws.getTimePoints() }) + "/" + CGlobals.MAX_TIMEPOINTS;
+        this.setCrown(ws.getTimePoints(), CGlobals.MAX_TIMEPOINTS, this.CroneTimePoints, 2);
 
         this.ValueHighScore.text = CUtils.Format("{0:000000}", new object[] { ws.getHighscore() });
-        this.setCrown(ws.getHighscore(), 999999, this.CroneHighScore, 3);
+        this.setCrown(ws.getHighscore(), CGlobals.MAX_HIGHSCORE, this.CroneHighScore, 3);
     }
     /// <summary>
     /// Shows a crown by the fraction value/target: at one, two and three tier steps, with the step

@@ -410,17 +410,17 @@ public class PackageListScene : BaseLogic
 			if (ws.Unlocked)
 			{
 				// Each world counts 9 levels, 27 fruits and 27 time points.
-				LblLevelCompleted.text = "" + ws.getLevelCompleted() + "/" + 9;
-				setCrown(ws.getLevelCompleted(), 9, SpriteCrownLevelCompleted, 0x00);
+				LblLevelCompleted.text = "" + ws.getLevelCompleted() + "/" + CGlobals.MAX_LEVEL;
+				setCrown(ws.getLevelCompleted(), CGlobals.MAX_LEVEL, SpriteCrownLevelCompleted, 0x00);
 	
-				LblFruitsCollected.text = CUtils.Format("{0:00}", ws.getAllCollectedFruits()) + "/" + 27;
-				setCrown(ws.getAllCollectedFruits(), 27, SpriteCrownFruitsCollected, 0x01);
+				LblFruitsCollected.text = CUtils.Format("{0:00}", ws.getAllCollectedFruits()) + "/" + CGlobals.MAX_FRUITS;
+				setCrown(ws.getAllCollectedFruits(), CGlobals.MAX_FRUITS, SpriteCrownFruitsCollected, 0x01);
 	
-				LblTimePoints.text = CUtils.Format("{0:00}", ws.getTimePoints()) + "/" + 27;
-				setCrown(ws.getTimePoints(), 27, SpriteCrownTimePoints, 0x02);
+				LblTimePoints.text = CUtils.Format("{0:00}", ws.getTimePoints()) + "/" + CGlobals.MAX_TIMEPOINTS;
+				setCrown(ws.getTimePoints(), CGlobals.MAX_TIMEPOINTS, SpriteCrownTimePoints, 0x02);
 	
 				LblHighscore.text = CUtils.Format("{0:000000}", ws.getHighscore());
-				setCrown(ws.getHighscore(), 999999, SpriteCrownHighscore, 0x03);
+				setCrown(ws.getHighscore(), CGlobals.MAX_HIGHSCORE, SpriteCrownHighscore, 0x03);
 				
 				ScreenshotHelper.setValues(currentWorldID);
 			}
@@ -461,9 +461,9 @@ public class PackageListScene : BaseLogic
 			ContainerUnlocked.SetActive(false);
 		}
 		
-		LblAllCompleted.text = CUtils.Format("{0:00}/{1:00}", BaseManager<GameManager>.Instance.getNbOfCompletedLevel(), (9 * BaseManager<GameManager>.Instance.Worlds.Length));
-		LblAllFruits.text = CUtils.Format("{0:000}/{1:000}", BaseManager<GameManager>.Instance.getNbOfCollectedFruits(), (27 * BaseManager<GameManager>.Instance.Worlds.Length));
-		LblAllTimePoints.text = CUtils.Format("{0:000}/{1:000}", BaseManager<GameManager>.Instance.getNbOfTimePoints(), (27 * BaseManager<GameManager>.Instance.Worlds.Length));
+		LblAllCompleted.text = CUtils.Format("{0:00}/{1:00}", BaseManager<GameManager>.Instance.getNbOfCompletedLevel(), (CGlobals.MAX_LEVEL * BaseManager<GameManager>.Instance.Worlds.Length));
+		LblAllFruits.text = CUtils.Format("{0:000}/{1:000}", BaseManager<GameManager>.Instance.getNbOfCollectedFruits(), (CGlobals.MAX_FRUITS * BaseManager<GameManager>.Instance.Worlds.Length));
+		LblAllTimePoints.text = CUtils.Format("{0:000}/{1:000}", BaseManager<GameManager>.Instance.getNbOfTimePoints(), (CGlobals.MAX_TIMEPOINTS * BaseManager<GameManager>.Instance.Worlds.Length));
 	}
 	
 	/// <summary>
