@@ -245,9 +245,9 @@ public class PackageListScene : BaseLogic
 		m_curWorldPrice = 0x00;
 		// Price example: 2 missing fruits, 1 missing time point and 1000 missing highscore cost 60
 		// + 50 + 50 = 160 coins.
-		m_curWorldPrice += missingFruits * 30;
-		m_curWorldPrice += missingTimePoints * 50;
-		m_curWorldPrice += (int) (missingHighscore * 0.05f);
+		m_curWorldPrice += missingFruits * CGlobals.PRICE_PER_FRUIT;
+		m_curWorldPrice += missingTimePoints * CGlobals.PRICE_PER_TIMEPOINT;
+		m_curWorldPrice += (int) (missingHighscore * CGlobals.PRICE_PER_HIGHSCOREPOINT);
 		
 		BaseManager<SceneManager>.Instance.AddScene(SceneList.PopupRequestUnlockWorld, true, new SceneParam("popupworldunlock", String.Empty, m_curWorldPrice));
 	}
