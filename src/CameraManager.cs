@@ -71,7 +71,7 @@ public class CameraManager : BaseManager<CameraManager> {
 		if(m_fadeOut) {
 			// A full fade takes 1.5 seconds of unscaled time; the callback fires once when it
 			// ends.
-			m_alpha += BaseManager<TimeManager>.Instance.UnaffectedDeltaTime / 1.5f;
+			m_alpha += BaseManager<TimeManager>.Instance.UnaffectedDeltaTime / CGlobals.FADING_TIME;
 			
 			if(m_alpha >= 1.0f) {
 				m_fadeOut = false;
@@ -84,7 +84,7 @@ public class CameraManager : BaseManager<CameraManager> {
 			m_blackSprite.color = new Color(1.0f, 1.0f, 1.0f, m_alpha);
 
 		} else if(m_fadeIn) {
-			m_alpha -= BaseManager<TimeManager>.Instance.UnaffectedDeltaTime / 1.5f;
+			m_alpha -= BaseManager<TimeManager>.Instance.UnaffectedDeltaTime / CGlobals.FADING_TIME;
 			
 			if(m_alpha <= 0.0f) {
 				m_fadeIn = false;
