@@ -34,15 +34,15 @@ public class LevelListScreenshotHelper : MonoBehaviour
         // Rounds up to tenths, so 12.31 shows as 12.4 and the best time is never shown faster than
         // it was.
         this.LblMyBestTime.text = CUtils.Format("{0:0.0}", new object[] { Mathf.Ceil(10f * ws.getTime(lid)) / 10f }); 
-        var typemode = ws.getCollectedClock(lid);
+        var clock = ws.getCollectedClock(lid);
         // A clock value of 0 blacks out the icon; 3 and 2 pick clock2 and clock1, any other value
         // clock0.
-        this.SpriteMyBestTime.color = ((typemode > 0)? Color.white : Color.black);
-        if (typemode == 3)
+        this.SpriteMyBestTime.color = ((clock > 0)? Color.white : Color.black);
+        if (clock == 3)
         {
             this.SpriteMyBestTime.spriteName = "clock2";
         }
-        else if (typemode == 2)
+        else if (clock == 2)
         {
             this.SpriteMyBestTime.spriteName = "clock1";
         }
@@ -298,12 +298,12 @@ public class ControlsScene : BaseLogic
             active.spriteName = "control" + BaseManager<GameManager>.Instance.ControllerType;
         }else
         {
-            UISprite disabled = (!mirrored)? this.ControllerBR : this.ControllerBL;
+            UISprite other = (!mirrored)? this.ControllerBR : this.ControllerBL;
             // With type 2 the mirror picks which side gets the main sprite and which the "b"
             // variant.
             active.spriteName = "control0";
-            disabled.spriteName = "control0b";
-            this.setSpriteScaleFactor(disabled);
+            other.spriteName = "control0b";
+            this.setSpriteScaleFactor(other);
         }
         this.setSpriteScaleFactor(active);
     }
