@@ -34,15 +34,15 @@ public class LevelListScreenshotHelper : MonoBehaviour
         // Rounds up to tenths, so 12.31 shows as 12.4 and the best time is never shown faster than
         // it was.
         this.LblMyBestTime.text = CUtils.Format("{0:0.0}", new object[] { Mathf.Ceil(10f * ws.getTime(lid)) / 10f }); 
-        var typemode = ws.getCollectedClock(lid);
+        var clock = ws.getCollectedClock(lid);
         // A clock value of 0 blacks out the icon; 3 and 2 pick clock2 and clock1, any other value
         // clock0.
-        this.SpriteMyBestTime.color = ((typemode > 0)? Color.white : Color.black);
-        if (typemode == 3)
+        this.SpriteMyBestTime.color = ((clock > 0)? Color.white : Color.black);
+        if (clock == 3)
         {
             this.SpriteMyBestTime.spriteName = "clock2";
         }
-        else if (typemode == 2)
+        else if (clock == 2)
         {
             this.SpriteMyBestTime.spriteName = "clock1";
         }
@@ -72,45 +72,45 @@ public class PackageListScreenshotHelper : MonoBehaviour
 
         // Totals are fixed here: 9 levels, 27 fruits and 27 time points per world, 999999 for the
         // high score.
-        this.ValueLevels.text = ws.getLevelCompleted() + "/" + 9;
-        this.setCrown(ws.getLevelCompleted(), 9, this.CroneLevels, 0);
+        this.ValueLevels.text = ws.getLevelCompleted() + "/" + CGlobals.MAX_LEVEL;
+        this.setCrown(ws.getLevelCompleted(), CGlobals.MAX_LEVEL, this.CroneLevels, 0);
 
-        this.ValueFruits.text = CUtils.Format("{0:00}", new object[] { ws.getAllCollectedFruits() }) + "/" + 27;
-        this.setCrown(ws.getAllCollectedFruits(), 27, this.CroneFruits, 1);
+        this.ValueFruits.text = CUtils.Format("{0:00}", new object[] { ws.getAllCollectedFruits() }) + "/" + CGlobals.MAX_FRUITS;
+        this.setCrown(ws.getAllCollectedFruits(), CGlobals.MAX_FRUITS, this.CroneFruits, 1);
 
-        this.ValueTimePoints.text = CUtils.Format("{0:00}", new object[] { ws.getTimePoints() }) + "/" + 27;
-        this.setCrown(ws.getTimePoints(), 27, this.CroneTimePoints, 2);
+        this.ValueTimePoints.text = CUtils.Format("{0:00}", new object[] { ws.getTimePoints() }) + "/" + CGlobals.MAX_TIMEPOINTS;
+        this.setCrown(ws.getTimePoints(), CGlobals.MAX_TIMEPOINTS, this.CroneTimePoints, 2);
 
         this.ValueHighScore.text = CUtils.Format("{0:000000}", new object[] { ws.getHighscore() });
-        this.setCrown(ws.getHighscore(), 999999, this.CroneHighScore, 3);
+        this.setCrown(ws.getHighscore(), CGlobals.MAX_HIGHSCORE, this.CroneHighScore, 3);
     }
     /// <summary>
-    /// Shows a crown by the fraction a/b: at d, 2d and 3d, with d 0.33 or 0.3 for mode 3. Example:
-    /// 9 of 27 fruits is 0.333, which reaches 0.33 and gives crown0. Below d the sprite is hidden
-    /// and its name is left as it was.
+    /// Shows a crown by the fraction value/target: at one, two and three tier steps, with the step
+    /// 0.33 or 0.3 for mode 3. Example: 9 of 27 fruits is 0.333, which reaches 0.33 and gives
+    /// crown0. Below one step the sprite is hidden and its name is left as it was.
     /// </summary>
-    private void setCrown(int a, int b, UISprite sprite, byte mode)
+    private void setCrown(int value, int target, UISprite sprite, byte mode)
     {
-        float c = (float)a / (float)b;
-        float d = 0.33f;
+        float ratio = (float)value / (float)target;
+        float tierStep = 0.33f;
         if (mode == 3)
         {
-            d = 0.3f;
+            tierStep = 0.3f;
         }
-        sprite.gameObject.SetActive(c >= 1f * d);
-        // With d 0.33, 3d is 0.99, so the top crown comes slightly before the full total; for the
-        // high score 0.9 is enough.
-        if (c >= 3f * d)
+        sprite.gameObject.SetActive(ratio >= 1f * tierStep);
+        // With a step of 0.33, three steps are 0.99, so the top crown comes slightly before the
+        // full total; for the high score 0.9 is enough.
+        if (ratio >= 3f * tierStep)
         {
             sprite.spriteName = "crown2";
             return;
         }
-        if(c >= 2f * d)
+        if(ratio >= 2f * tierStep)
         {
             sprite.spriteName = "crown1";
             return;
         }
-        if (c >= 1f * d)
+        if (ratio >= 1f * tierStep)
         {
             sprite.spriteName = "crown0";
             return;
@@ -154,16 +154,16 @@ public class tk2DSpriteAdjust : MonoBehaviour
         // Above 1 on screens wider than 16:9, e.g. 2560x1080 gives 1.33 and x is scaled up; on
         // narrower screens the second factor is above 1 and y is scaled instead, e.g. 1024x768
         // gives 1.33.
-        float scaleFactor4x3 = ((float)nativeY / (float)Screen.height) * Screen.width / nativeX;
-        float scaleFactor16x10 = ((float)nativeX / (float)Screen.width) * Screen.height / nativeY;
+        float xScale = ((float)nativeY / (float)Screen.height) * Screen.width / nativeX;
+        float yScale = ((float)nativeX / (float)Screen.width) * Screen.height / nativeY;
         
-        if (scaleFactor4x3> 1)
+        if (xScale> 1)
         {
-            this.transform.position = new Vector3(this.transform.position.x * scaleFactor4x3, this.transform.position.y, this.transform.position.z);
+            this.transform.position = new Vector3(this.transform.position.x * xScale, this.transform.position.y, this.transform.position.z);
         }
-        else if (scaleFactor16x10 > 1)
+        else if (yScale > 1)
         {
-            this.transform.position = new Vector3(this.transform.position.x, this.transform.position.y * scaleFactor16x10, this.transform.position.z);
+            this.transform.position = new Vector3(this.transform.position.x, this.transform.position.y * yScale, this.transform.position.z);
         }
 
         GameObject.Destroy(this);
@@ -298,12 +298,12 @@ public class ControlsScene : BaseLogic
             active.spriteName = "control" + BaseManager<GameManager>.Instance.ControllerType;
         }else
         {
-            UISprite disabled = (!mirrored)? this.ControllerBR : this.ControllerBL;
+            UISprite other = (!mirrored)? this.ControllerBR : this.ControllerBL;
             // With type 2 the mirror picks which side gets the main sprite and which the "b"
             // variant.
             active.spriteName = "control0";
-            disabled.spriteName = "control0b";
-            this.setSpriteScaleFactor(disabled);
+            other.spriteName = "control0b";
+            this.setSpriteScaleFactor(other);
         }
         this.setSpriteScaleFactor(active);
     }

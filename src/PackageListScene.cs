@@ -245,9 +245,9 @@ public class PackageListScene : BaseLogic
 		m_curWorldPrice = 0x00;
 		// Price example: 2 missing fruits, 1 missing time point and 1000 missing highscore cost 60
 		// + 50 + 50 = 160 coins.
-		m_curWorldPrice += missingFruits * 30;
-		m_curWorldPrice += missingTimePoints * 50;
-		m_curWorldPrice += (int) (missingHighscore * 0.05f);
+		m_curWorldPrice += missingFruits * CGlobals.PRICE_PER_FRUIT;
+		m_curWorldPrice += missingTimePoints * CGlobals.PRICE_PER_TIMEPOINT;
+		m_curWorldPrice += (int) (missingHighscore * CGlobals.PRICE_PER_HIGHSCOREPOINT);
 		
 		BaseManager<SceneManager>.Instance.AddScene(SceneList.PopupRequestUnlockWorld, true, new SceneParam("popupworldunlock", String.Empty, m_curWorldPrice));
 	}
@@ -410,46 +410,46 @@ public class PackageListScene : BaseLogic
 			if (ws.Unlocked)
 			{
 				// Each world counts 9 levels, 27 fruits and 27 time points.
-				LblLevelCompleted.text = "" + ws.getLevelCompleted() + "/" + 9;
-				setCrown(ws.getLevelCompleted(), 9, SpriteCrownLevelCompleted, 0x00);
+				LblLevelCompleted.text = "" + ws.getLevelCompleted() + "/" + CGlobals.MAX_LEVEL;
+				setCrown(ws.getLevelCompleted(), CGlobals.MAX_LEVEL, SpriteCrownLevelCompleted, 0x00);
 	
-				LblFruitsCollected.text = CUtils.Format("{0:00}", ws.getAllCollectedFruits()) + "/" + 27;
-				setCrown(ws.getAllCollectedFruits(), 27, SpriteCrownFruitsCollected, 0x01);
+				LblFruitsCollected.text = CUtils.Format("{0:00}", ws.getAllCollectedFruits()) + "/" + CGlobals.MAX_FRUITS;
+				setCrown(ws.getAllCollectedFruits(), CGlobals.MAX_FRUITS, SpriteCrownFruitsCollected, 0x01);
 	
-				LblTimePoints.text = CUtils.Format("{0:00}", ws.getTimePoints()) + "/" + 27;
-				setCrown(ws.getTimePoints(), 27, SpriteCrownTimePoints, 0x02);
+				LblTimePoints.text = CUtils.Format("{0:00}", ws.getTimePoints()) + "/" + CGlobals.MAX_TIMEPOINTS;
+				setCrown(ws.getTimePoints(), CGlobals.MAX_TIMEPOINTS, SpriteCrownTimePoints, 0x02);
 	
 				LblHighscore.text = CUtils.Format("{0:000000}", ws.getHighscore());
-				setCrown(ws.getHighscore(), 999999, SpriteCrownHighscore, 0x03);
+				setCrown(ws.getHighscore(), CGlobals.MAX_HIGHSCORE, SpriteCrownHighscore, 0x03);
 				
 				ScreenshotHelper.setValues(currentWorldID);
 			}
 			else
 			{
 				// Locked
-				bool v = ws.enoughFruits(); 
-				string s = String.Empty;
+				bool enough = ws.enoughFruits(); 
+				string digitPattern = String.Empty;
 				
-				ContainerFruitsLocked.SetActive(!v);
-				ContainerFruitsUnlocked.SetActive(v);
+				ContainerFruitsLocked.SetActive(!enough);
+				ContainerFruitsUnlocked.SetActive(enough);
 				
-				if (!v)
+				if (!enough)
 				{
 					// Pads the fruit count to the digit count of the requirement, e.g. need 120
 					// and have 7 shows "007".
-					s = new String('0', BaseManager<GameManager>.Instance.Worlds[currentWorldID].NeedFruits.ToString().Length);
-					LblFruitsHave.text = CUtils.Format("{0:" + s + "}", BaseManager<GameManager>.Instance.getNbOfCollectedFruits());
+					digitPattern = new String('0', BaseManager<GameManager>.Instance.Worlds[currentWorldID].NeedFruits.ToString().Length);
+					LblFruitsHave.text = CUtils.Format("{0:" + digitPattern + "}", BaseManager<GameManager>.Instance.getNbOfCollectedFruits());
 					LblFruitsNeed.text = BaseManager<GameManager>.Instance.Worlds[currentWorldID].NeedFruits.ToString();
 				}
 				
-				v = ws.enoughTimePoints();
-				ContainerTimePointsLocked.SetActive(!v);
-				ContainerTimePointsUnlocked.SetActive(v);
+				enough = ws.enoughTimePoints();
+				ContainerTimePointsLocked.SetActive(!enough);
+				ContainerTimePointsUnlocked.SetActive(enough);
 				
-				if (!v)
+				if (!enough)
 				{
-					s = new String('0', BaseManager<GameManager>.Instance.Worlds[currentWorldID].NeedTimePoints.ToString().Length);
-					LblTimePointsHave.text = CUtils.Format("{0:" + s + "}", BaseManager<GameManager>.Instance.getNbOfTimePoints());
+					digitPattern = new String('0', BaseManager<GameManager>.Instance.Worlds[currentWorldID].NeedTimePoints.ToString().Length);
+					LblTimePointsHave.text = CUtils.Format("{0:" + digitPattern + "}", BaseManager<GameManager>.Instance.getNbOfTimePoints());
 					LblTimePointsNeed.text = BaseManager<GameManager>.Instance.Worlds[currentWorldID].NeedTimePoints.ToString();
 				}
 			}
@@ -461,37 +461,37 @@ public class PackageListScene : BaseLogic
 			ContainerUnlocked.SetActive(false);
 		}
 		
-		LblAllCompleted.text = CUtils.Format("{0:00}/{1:00}", BaseManager<GameManager>.Instance.getNbOfCompletedLevel(), (9 * BaseManager<GameManager>.Instance.Worlds.Length));
-		LblAllFruits.text = CUtils.Format("{0:000}/{1:000}", BaseManager<GameManager>.Instance.getNbOfCollectedFruits(), (27 * BaseManager<GameManager>.Instance.Worlds.Length));
-		LblAllTimePoints.text = CUtils.Format("{0:000}/{1:000}", BaseManager<GameManager>.Instance.getNbOfTimePoints(), (27 * BaseManager<GameManager>.Instance.Worlds.Length));
+		LblAllCompleted.text = CUtils.Format("{0:00}/{1:00}", BaseManager<GameManager>.Instance.getNbOfCompletedLevel(), (CGlobals.MAX_LEVEL * BaseManager<GameManager>.Instance.Worlds.Length));
+		LblAllFruits.text = CUtils.Format("{0:000}/{1:000}", BaseManager<GameManager>.Instance.getNbOfCollectedFruits(), (CGlobals.MAX_FRUITS * BaseManager<GameManager>.Instance.Worlds.Length));
+		LblAllTimePoints.text = CUtils.Format("{0:000}/{1:000}", BaseManager<GameManager>.Instance.getNbOfTimePoints(), (CGlobals.MAX_TIMEPOINTS * BaseManager<GameManager>.Instance.Worlds.Length));
 	}
 	
 	/// <summary>
 	/// Crown tiers are thirds of the target, e.g. 18 of 27 fruits is 0.67 of it and gets crown1;
 	/// highscore uses steps of 0.3 so crown2 needs 90%.
 	/// </summary>
-	private void setCrown(int a, int b, UISprite sprite, byte mode)
+	private void setCrown(int value, int target, UISprite sprite, byte mode)
 	{
-		float ratio = (float) a / (float) b;
-		float full = 0.33f;
+		float ratio = (float) value / (float) target;
+		float tierStep = 0.33f;
 		
 		if (mode == 3)
 		{
-			full = 0.3f;
+			tierStep = 0.3f;
 		}
 		
 		// Below the first tier the crown is hidden and its sprite left as it was.
-		sprite.gameObject.SetActive(ratio >= 1f * full);
+		sprite.gameObject.SetActive(ratio >= 1f * tierStep);
 		
-		if (ratio >= 3f * full)
+		if (ratio >= 3f * tierStep)
 		{
 			sprite.spriteName = "crown2";
 		}
-		else if (ratio >= 2f * full)
+		else if (ratio >= 2f * tierStep)
 		{
 			sprite.spriteName = "crown1";
 		}
-		else if (ratio >= 1f * full)
+		else if (ratio >= 1f * tierStep)
 		{
 			sprite.spriteName = "crown0";
 		}
