@@ -51,9 +51,9 @@ public class PopupPreIngameScene : BaseLogic
             transItem.localPosition = Vector3.zero;
 
 
-		    CharacterListItem sript = newItem.GetComponent<CharacterListItem>();
-            sript.setValues(i, changeCharacter);
-			charListItem[i] =  sript;
+		    CharacterListItem listItem = newItem.GetComponent<CharacterListItem>();
+            listItem.setValues(i, changeCharacter);
+			charListItem[i] =  listItem;
 
             newItem.SetActive(true);
         }
@@ -78,9 +78,9 @@ public class PopupPreIngameScene : BaseLogic
             transItem.localPosition = Vector3.zero;
 
 
-            PowerupListItem sript = newItem.GetComponent<PowerupListItem>();
-            sript.setValues(list[i]);
-			powerupListItem[i] = sript;
+            PowerupListItem listItem = newItem.GetComponent<PowerupListItem>();
+            listItem.setValues(list[i]);
+			powerupListItem[i] = listItem;
 
             newItem.SetActive(true);
         }

@@ -63,9 +63,9 @@ public class PopupReceiveRewardScene : BaseLogic
             IconSprite.spriteName = "item_iconsmall" + value;
 
 
-            ShopItemData SID = BaseManager<GameManager>.Instance.getShopItem(value);
+            ShopItemData shopItem = BaseManager<GameManager>.Instance.getShopItem(value);
 
-            if (SID.HasMoreSprites)
+            if (shopItem.HasMoreSprites)
             {
                 // Reuses an existing animation, since the same icon can show several animated
                 // items in a row.

@@ -30,11 +30,11 @@ public class TrapBumper : MonoBehaviour
 
 			// Direction runs from the collider centre (transform plus offset) to the player,
 			// normalized so PushAcceleration alone sets the strength.
-			Vector2 pushing = ((Vector2)coll.transform.position - (Vector2)this.m_myTransform.position - this.m_myCollider.offset).normalized;
+			Vector2 pushDirection = ((Vector2)coll.transform.position - (Vector2)this.m_myTransform.position - this.m_myCollider.offset).normalized;
 
 			// Assumes any object tagged Player carries PlayerMovement; otherwise this throws.
-			PlayerMovement m_player = coll.transform.GetComponent<PlayerMovement>();
-			m_player.setForcedMovement(this.PushAcceleration * pushing);
+			PlayerMovement player = coll.transform.GetComponent<PlayerMovement>();
+			player.setForcedMovement(this.PushAcceleration * pushDirection);
 			this.m_cAnim.playAnim("_bump");
 		}
     }
