@@ -18,16 +18,16 @@ public class IneedColorAnim : MonoBehaviour {
 		RoomManager.Instance.addColorizeAnimation(this);
 	}
 	
-	public void setColor(string c)
+	public void setColor(string colorScheme)
 	{
 		// Animation name is startAnim plus the scheme name, e.g. "Door" + "Red" gives "DoorRed";
 		// playAnim appends a further suffix.
-		m_lastName = startAnim + c;
+		m_lastName = startAnim + colorScheme;
 		playAnim(string.Empty);
 	}
 	
-	public void playAnim(string c)
+	public void playAnim(string suffix)
 	{
-		m_myAnim.Play(m_lastName+c);	
+		m_myAnim.Play(m_lastName+suffix);	
 	}
 }

@@ -87,13 +87,13 @@ public class ShopItemData
 		}
 	}
 	
-	public InventoryManager.ItemList getItemType(int id)
+	public InventoryManager.ItemList getItemType(int index)
 	{
-		return m_itemType[id];
+		return m_itemType[index];
 	}
-	public int getItemAmount(int id)
+	public int getItemAmount(int index)
 	{
-		return m_itemAmount[id];
+		return m_itemAmount[index];
 	}
 	
 	public Category ShopCategory {
