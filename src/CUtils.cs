@@ -316,12 +316,12 @@ public static class CUtils
                 _Stream.Position = _Stream.Length;
                 return string.Empty;
             }
-            char[] bytes = new char[length];
+            char[] chars = new char[length];
             for (int i = 0; i < length; i++)
             {
-                bytes[i] = ReadFromStreamChar(_Stream);
+                chars[i] = ReadFromStreamChar(_Stream);
             }
-            return new string(bytes);
+            return new string(chars);
         }
         else
         {
@@ -544,22 +544,22 @@ public static class CUtils
     public static int fak(int k)
     {
         if (k == 0) return 0;
-        int num = 1;
+        int product = 1;
         for (int i = 2; i <= k; i++)
         {
-            num = num * i;
+            product = product * i;
         }
-        return num;
+        return product;
     }
 
     public static int nsum(int k)
     {
-        int num = 0;
+        int sum = 0;
         for (int i = 1; i <= k; i++)
         {
-            num = num + i;
+            sum = sum + i;
         }
-        return num;
+        return sum;
     }
 
 }
