@@ -12,7 +12,7 @@ public class BlinkXTimes : BaseEffectReseter
 	private tk2dSprite m_mySprite;
 	private tk2dTextMesh m_myText;
 
-	private bool stateBegin = false;
+	private bool m_visible = false;
 	private int m_remBlinks;
 	private float m_time;
 
@@ -42,14 +42,14 @@ public class BlinkXTimes : BaseEffectReseter
 		} else {
 			this.m_time = this.SwitchTime;
 
-			this.stateBegin = !this.stateBegin;
+			this.m_visible = !this.m_visible;
 
 			if (this.m_mySprite != null)
-				this.m_mySprite.color = new Color(1, 1, 1, stateBegin ? 1f : 0f);
+				this.m_mySprite.color = new Color(1, 1, 1, m_visible ? 1f : 0f);
 			if (this.m_myText != null)
-				this.m_myText.color = new Color(1,1,1,stateBegin ? 1f : 0f);
+				this.m_myText.color = new Color(1,1,1,m_visible ? 1f : 0f);
 
-			if (!stateBegin)
+			if (!m_visible)
 				this.m_remBlinks--;
 
 			if (this.m_remBlinks <= 0)
