@@ -98,8 +98,8 @@ public class AudioManager : BaseManager<AudioManager> {
 
 		m_audioClips = new Dictionary<AudioFile, AudioClip>();
 
-		// Channel count must stay in step with the 16 wrap limit in PlaySound.
-		m_listAudios = new AudioSource[16];
+		// Channel count must stay in step with the SOUND_CHANNEL wrap limit in PlaySound.
+		m_listAudios = new AudioSource[CGlobals.SOUND_CHANNEL];
 		m_lastLaunched = new List<AudioPlay>();
 		for(int i = 0; i < m_listAudios.Length; i++) {
 			GameObject subChannel = new GameObject();
@@ -167,7 +167,7 @@ public class AudioManager : BaseManager<AudioManager> {
 			lastChannel = 1;
 		}
 		
-		if(lastChannel >= 16) {
+		if(lastChannel >= CGlobals.SOUND_CHANNEL) {
 			lastChannel = 1;
 		}
 	

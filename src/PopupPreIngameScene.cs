@@ -38,9 +38,9 @@ public class PopupPreIngameScene : BaseLogic
 	private void fillCharacterList ()
 	{
         // Exactly two characters are offered, with ids 0 and 1.
-        charListItem = new CharacterListItem[2];
+        charListItem = new CharacterListItem[CGlobals.MAX_CHARACTER];
 
-		for (int i = 0; i < 2; i++)
+		for (int i = 0; i < CGlobals.MAX_CHARACTER; i++)
 		{
             GameObject newItem = (GameObject)Instantiate(CharacterPrefab);
             newItem.name = "characterItem" + i;
