@@ -23,11 +23,11 @@ public class PopupTimeModeWinScene : BaseLogic
 		if ( param.identifier == "timepopup" && param.resObject is object[] )
         {
 			// Expects clock id, board type and level number, all boxed as bytes.
-			object[] para = (object[])( param.resObject );
+			object[] values = (object[])( param.resObject );
 			
-			clockID = (byte)para[0];
-			byte boardType = (byte)para[1];
-			byte levelNum = (byte)para[2];
+			clockID = (byte)values[0];
+			byte boardType = (byte)values[1];
+			byte levelNum = (byte)values[2];
 
             // Clock id 0 shows a black clock; 1 and 0 both use clock0, 2 uses clock1, 3 uses
             // clock2.
