@@ -300,7 +300,7 @@ public class IngameScene : BaseLogic
 		
 		// Out-of-range world or level IDs fall back to the first level; 9 levels per world is
 		// assumed throughout.
-		if (m_worldID >= BaseManager<GameManager>.Instance.Worlds.Length || m_levelID >= 9)
+		if (m_worldID >= BaseManager<GameManager>.Instance.Worlds.Length || m_levelID >= CGlobals.MAX_LEVEL)
 		{
 			m_worldID = 0;
 			m_levelID = 0;
@@ -512,7 +512,7 @@ public class IngameScene : BaseLogic
 		// 0 = finish run, 1= play next level, 2 = back to menu
 		// 3 = use token
 		if (answer == 0 ||
-		     (answer == 1 && m_levelID >= 9) ||
+		     (answer == 1 && m_levelID >= CGlobals.MAX_LEVEL) ||
 		     (answer == 3 && !BaseManager<InventoryManager>.Instance.UseItemFromPocket(InventoryManager.ItemList.Token)))
 		{
 			GameManager.WorldSavestate ws = BaseManager<GameManager>.Instance.getSavestate(m_worldID);
@@ -611,7 +611,7 @@ public class IngameScene : BaseLogic
 	private void openNextLevel()
 	{
 		m_levelID++;
-		if (m_levelID < 9)
+		if (m_levelID < CGlobals.MAX_LEVEL)
 		{
 			loadLevel(false);
 		}

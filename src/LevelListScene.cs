@@ -79,7 +79,7 @@ public class LevelListScene : BaseLogic
 		
 		// A byte is never below zero, so only the upper bound matters; anything past the tenth
 		// level falls back to the first.
-		if (m_selLevelID < 0 || m_selLevelID > 9)
+		if (m_selLevelID < 0 || m_selLevelID > CGlobals.MAX_LEVEL)
 		{
 			m_selLevelID = 0x00;
 		}

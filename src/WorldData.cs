@@ -52,8 +52,8 @@ public class WorldData
 
 		this.m_needToUnlock = false;
 
-		this.m_myTimeData = new TimeData[9];
-		this.m_rewardList = new ObscuredInt[9];
+		this.m_myTimeData = new TimeData[CGlobals.MAX_LEVEL];
+		this.m_rewardList = new ObscuredInt[CGlobals.MAX_LEVEL];
 
 		for (int i = 0; i < this.m_rewardList.Length; i++)
 			this.m_rewardList[i] = 0;
