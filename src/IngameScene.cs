@@ -42,8 +42,8 @@ public class IngameScene : BaseLogic
 	/// Ad pacing is static, so it carries across scene instances: an ad is due only after two level
 	/// starts and 60 seconds of active play since the last shown ad.
 	/// </summary>
-	private static int m_nbUntilNextAd=2;
-	private static float m_timeUntilNextAd=60f;
+	private static int m_nbUntilNextAd=CGlobals.ADS_NBOFLEVEL;
+	private static float m_timeUntilNextAd=CGlobals.ADS_MAXTIME;
 
 	public IngameScene()
 	{
@@ -280,8 +280,8 @@ public class IngameScene : BaseLogic
 
 	private bool startAd(){
 		if(BaseManager<AdManager>.Instance.showAd()){
-			m_nbUntilNextAd=2;
-			m_timeUntilNextAd=60f;
+			m_nbUntilNextAd=CGlobals.ADS_NBOFLEVEL;
+			m_timeUntilNextAd=CGlobals.ADS_MAXTIME;
 			return true;
 		}else{
 			return false;
