@@ -32,7 +32,7 @@ public class Collectable : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		m_mySprite = GetComponentInChildren<tk2dSprite>();
-		SymbolID = (byte)RoomManager.Instance.SymbolType;
+		SymbolID = RoomManager.Instance.SymbolType;
 		m_baseY = m_myTransform.position.y;
 		
 		if (RoomManager.Instance.IsHardMode)
