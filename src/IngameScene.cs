@@ -452,11 +452,11 @@ public class IngameScene : BaseLogic
 		}
 		else if (m_modeID == 1)
 		{
-			byte coins = BaseManager<GameManager>.Instance.Worlds[m_worldID]
+			byte timePoints = BaseManager<GameManager>.Instance.Worlds[m_worldID]
 				.getTimePointsByTime(m_levelID, BaseManager<RoomManager>.Instance.NeededTime);
 			
 			BaseManager<GameManager>.Instance.calcReward(true, true, m_worldID, m_levelID,
-			                                             coins,
+			                                             timePoints,
 			                                             out collectedCoins, out collectedItem);
 			
 			//only save highscore if it's higher
@@ -465,7 +465,7 @@ public class IngameScene : BaseLogic
 				 || BaseManager<RoomManager>.Instance.NeededTime < lastNetTime)
 				ws.setNeededTime(m_levelID, BaseManager<RoomManager>.Instance.NeededTime);
 			
-			BaseManager<AchievementManager>.Instance.addTimePoints(coins);
+			BaseManager<AchievementManager>.Instance.addTimePoints(timePoints);
 			
 			DebugRequest(true, false, m_itemChoice, m_itemUsed, collectedItem.ToString(),
 			             m_nbOfRetry,
@@ -473,7 +473,7 @@ public class IngameScene : BaseLogic
 			             lastNetTime.ToString());
 
 			BaseManager<SceneManager>.Instance.AddScene(SceneList.PopupTimeModeWin, true,
-			                                            new SceneParam("timepopup", "", new object[] { coins, m_worldID, m_levelID }));
+			                                            new SceneParam("timepopup", "", new object[] { timePoints, m_worldID, m_levelID }));
 		}
 		else if (m_modeID == 2)
 		{
