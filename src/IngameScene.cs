@@ -145,8 +145,8 @@ public class IngameScene : BaseLogic
 		controller.transform.parent = ControllerParent;
 		controller.transform.localScale = Vector3.one;
 		UISprite pic = controller.GetComponent<UISprite>();
-		float f = BaseManager<GameManager>.Instance.ControllerScaleFactor;
-		pic.SetDimensions((int)(64 * f), (int)(64 * f));
+		float scale = BaseManager<GameManager>.Instance.ControllerScaleFactor;
+		pic.SetDimensions((int)(64 * scale), (int)(64 * scale));
 		controller.transform.localPosition = 
 			new Vector3(((mirrored ? -1 : 1) * (-Black.width/2 + 15 + pic.width/2)),
 			            (-Black.height/2 + 15 + pic.height/2), 0);
@@ -624,8 +624,8 @@ public class IngameScene : BaseLogic
 		{
 			m_worldID++;
 			m_levelID = 0;
-			bool w2selectable = BaseManager<GameManager>.Instance.getSavestate(m_worldID).Unlocked;
-			if (w2selectable)
+			bool nextWorldUnlocked = BaseManager<GameManager>.Instance.getSavestate(m_worldID).Unlocked;
+			if (nextWorldUnlocked)
 				loadLevel(false);
 			else
 			{
@@ -651,21 +651,21 @@ public class IngameScene : BaseLogic
 		refreshUI(true);
 	}
 
-	private void refreshUI(bool b)
+	private void refreshUI(bool show)
 	{
 		bool isRoomActive = BaseManager<RoomManager>.Instance.Active;
 		for(int i = 0; i < UnpausedGOs.Length; ++i)
 		{
-			UnpausedGOs[i].SetActive(b && isRoomActive && !BaseManager<TimeManager>.Instance.IngamePause);
+			UnpausedGOs[i].SetActive(show && isRoomActive && !BaseManager<TimeManager>.Instance.IngamePause);
 		}
 		for(int i = 0; i < PausedGOs.Length; ++i)
 		{
-			PausedGOs[i].SetActive(b && isRoomActive && BaseManager<TimeManager>.Instance.IngamePause);
+			PausedGOs[i].SetActive(show && isRoomActive && BaseManager<TimeManager>.Instance.IngamePause);
 		}
 		if (m_controller != null)
-			m_controller.SetActive(b && !BaseManager<TimeManager>.Instance.IngamePause);
+			m_controller.SetActive(show && !BaseManager<TimeManager>.Instance.IngamePause);
 		if (m_controller2b != null)
-			m_controller2b.SetActive(b && !BaseManager<TimeManager>.Instance.IngamePause);
+			m_controller2b.SetActive(show && !BaseManager<TimeManager>.Instance.IngamePause);
 		for(int i = 0; i < m_allController.Length; ++i)
 		{
 			m_allController[i].isEnabled = !isCountdownActive;
@@ -674,7 +674,7 @@ public class IngameScene : BaseLogic
 		if (m_modeID == 2)
 			GOBtnRetry.isEnabled = false;
 		
-		refreshPowerups(b);
+		refreshPowerups(show);
 	}
 	
 	public void BtnRetry()
@@ -708,11 +708,11 @@ public class IngameScene : BaseLogic
 			openHighscoreModeWindow(false);
 	}
 	
-	public void refreshPowerups(bool b)
+	public void refreshPowerups(bool show)
 	{
 		for(int i = 0; i < Powerups.Length; ++i)
 		{
-			Powerups[i].gameObject.SetActive(b && BaseManager<RoomManager>.Instance.Active
+			Powerups[i].gameObject.SetActive(show && BaseManager<RoomManager>.Instance.Active
 				&& (BaseManager<InventoryManager>.Instance.getPowerupInSlot(i) != InventoryManager.ItemList._NONE
 					|| m_curActiveSlot == i));
 			// A slot with its item used up stays visible while that powerup is running.
@@ -751,7 +751,7 @@ public class IngameScene : BaseLogic
 		m_curActiveSlot = -1;
 	}
 	
-	private void DebugRequest(bool m_survived, bool usedReviveToken, string itemChoice, string itemUsed, string itemReward, int nbOfTry, string value, string hvalue)
+	private void DebugRequest(bool survived, bool usedReviveToken, string itemChoice, string itemUsed, string itemReward, int nbOfTry, string value, string hvalue)
 	{
 		Dictionary<string, string> param = new Dictionary<string, string>();
 		param.Add("did", CGlobals.GetDeviceID());
@@ -759,7 +759,7 @@ public class IngameScene : BaseLogic
 		param.Add("lid", m_levelID.ToString());
 		param.Add("mid", m_modeID.ToString());
 		// svd packs two flags: 1 = survived, 2 = revive token used, so 3 means both.
-		param.Add("svd", ((m_survived ? 1 : 0) + (usedReviveToken ? 2 : 0)).ToString());
+		param.Add("svd", ((survived ? 1 : 0) + (usedReviveToken ? 2 : 0)).ToString());
 		param.Add("itc", itemChoice);
 		param.Add("itu", itemUsed);
 		param.Add("itr", itemReward);
