@@ -56,33 +56,33 @@ public class ControllerInput : MonoBehaviour
 	 */ 
 	void Update() 
 	{
-		int tNum = Input.touchCount;
+		int touchCount = Input.touchCount;
 
 		// Without diagonals only the first touch is read, so a second finger cannot add a second
 		// axis.
 		if (!CGlobals.ControlsAllowDiagonal)
 		{
-			if (tNum > 1)
+			if (touchCount > 1)
 			{
-				tNum = 1;
+				touchCount = 1;
 			}
 		}
 
-		for (int i = 0; i < tNum; i++)
+		for (int i = 0; i < touchCount; i++)
 		{
 			Touch touch = Input.GetTouch(i);
-			int ID = getClickID(touch.fingerId);
+			int clickIndex = getClickID(touch.fingerId);
 
 			if (touch.phase == TouchPhase.Began)
 			{
-				resetClick(ID);
+				resetClick(clickIndex);
 			}
 			else if(touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled)
 			{
-				resetClick(ID);
+				resetClick(clickIndex);
 				// The finger's direction is subtracted before its entry is removed, so the sums
 				// stay correct.
-				m_listClicks.RemoveAt(ID);
+				m_listClicks.RemoveAt(clickIndex);
 			}
 			else if(touch.phase == TouchPhase.Moved)
 			{
@@ -95,36 +95,36 @@ public class ControllerInput : MonoBehaviour
 
 					if(button != null)
 					{
-						m_listClicks[ID].GO = hit.collider.gameObject;
+						m_listClicks[clickIndex].GO = hit.collider.gameObject;
 
 						if(button.needPerfectHit())
 						{
 							// Caches the widget for its size; refreshed when the finger is on
 							// another button.
-							if (m_lastWidget == null || m_lastWidget.gameObject != m_listClicks[ID].GO)
+							if (m_lastWidget == null || m_lastWidget.gameObject != m_listClicks[clickIndex].GO)
 							{
-								m_lastWidget = m_listClicks[ID].GO.GetComponent<UIWidget>();
+								m_lastWidget = m_listClicks[clickIndex].GO.GetComponent<UIWidget>();
 							}
 
-							Vector2 k = m_listClicks[ID].GO.transform.InverseTransformPoint(hit.point);
+							Vector2 hitPoint = m_listClicks[clickIndex].GO.transform.InverseTransformPoint(hit.point);
 							// Scales the local hit point to roughly -1..1 of the widget's
 							// half-size, the range getDirection expects.
-							k = new Vector2(2 * k.x /  m_lastWidget.width, 2 * k.y / m_lastWidget.height);
-							changePosition(ID, button.getDirection(k));
+							hitPoint = new Vector2(2 * hitPoint.x /  m_lastWidget.width, 2 * hitPoint.y / m_lastWidget.height);
+							changePosition(clickIndex, button.getDirection(hitPoint));
 						}
 						else
 						{
-							changePosition(ID, button.Direction);
+							changePosition(clickIndex, button.Direction);
 						}
 					}
 					else
 					{
-						resetClick(ID);
+						resetClick(clickIndex);
 					}
 				}
 				else
 				{
-					resetClick(ID);
+					resetClick(clickIndex);
 				}
 			}
 		}
@@ -137,17 +137,17 @@ public class ControllerInput : MonoBehaviour
 	 * Helper Methods 
 	 */ 
 
-	private int getClickID(int id)
+	private int getClickID(int fingerID)
 	{
 		for (int i = 0; i < m_listClicks.Count; i++)
 		{
-			if (m_listClicks[i].FingerID == id)
+			if (m_listClicks[i].FingerID == fingerID)
 			{
 				return i;
 			}
 		}
 
-		m_listClicks.Add(new Click(id));
+		m_listClicks.Add(new Click(fingerID));
 		return m_listClicks.Count - 1;
 	}
 

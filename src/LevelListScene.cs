@@ -71,9 +71,9 @@ public class LevelListScene : BaseLogic
 		{
 			if (param.resObject is byte[])
 			{
-				byte[] tmp = (byte[]) param.resObject;
-				m_worldID = tmp[0];
-				m_selLevelID = tmp[1];
+				byte[] worldAndLevel = (byte[]) param.resObject;
+				m_worldID = worldAndLevel[0];
+				m_selLevelID = worldAndLevel[1];
 			}
 		}
 		
@@ -181,11 +181,11 @@ public class LevelListScene : BaseLogic
 		BaseManager<TimeManager>.Instance.addTimedCall(ActivateMe, 2f, false);
 	}
 
-	private void openLevel(string s)
+	private void openLevel(string levelKey)
 	{
 		BaseManager<AudioManager>.Instance.FadeOutMusic(0.5f);
 		
-		SwitchScene(SceneList.Ingame, new SceneParam("levellist", String.Empty, s));
+		SwitchScene(SceneList.Ingame, new SceneParam("levellist", String.Empty, levelKey));
 	}
 	
 	/// <summary>

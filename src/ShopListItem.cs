@@ -105,19 +105,19 @@ public class ShopListItem : MonoBehaviour
 		else if (tPanel != null && tPanel.clipping != UIDrawCall.Clipping.None)
 		{
 			UIScrollView tScrollView = tPanel.GetComponent<UIScrollView>();
-			Vector3 v = -tPanel.cachedTransform.InverseTransformPoint(transform.position);
+			Vector3 offset = -tPanel.cachedTransform.InverseTransformPoint(transform.position);
 
 			if (!tScrollView.canMoveHorizontally)
 			{
-				v.x = 0;
+				offset.x = 0;
 			} 
 
 			if (!tScrollView.canMoveVertically)
 			{
-				v.y = 0;
+				offset.y = 0;
 			}
 
-			tScrollView.MoveRelative(v);
+			tScrollView.MoveRelative(offset);
 			tScrollView.RestrictWithinBounds(true);
 		}
 	}
