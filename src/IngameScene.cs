@@ -42,8 +42,8 @@ public class IngameScene : BaseLogic
 	/// Ad pacing is static, so it carries across scene instances: an ad is due only after two level
 	/// starts and 60 seconds of active play since the last shown ad.
 	/// </summary>
-	private static int m_nbUntilNextAd=2;
-	private static float m_timeUntilNextAd=60f;
+	private static int m_nbUntilNextAd=CGlobals.ADS_NBOFLEVEL;
+	private static float m_timeUntilNextAd=CGlobals.ADS_MAXTIME;
 
 	public IngameScene()
 	{
@@ -145,8 +145,8 @@ public class IngameScene : BaseLogic
 		controller.transform.parent = ControllerParent;
 		controller.transform.localScale = Vector3.one;
 		UISprite pic = controller.GetComponent<UISprite>();
-		float f = BaseManager<GameManager>.Instance.ControllerScaleFactor;
-		pic.SetDimensions((int)(64 * f), (int)(64 * f));
+		float scale = BaseManager<GameManager>.Instance.ControllerScaleFactor;
+		pic.SetDimensions((int)(64 * scale), (int)(64 * scale));
 		controller.transform.localPosition = 
 			new Vector3(((mirrored ? -1 : 1) * (-Black.width/2 + 15 + pic.width/2)),
 			            (-Black.height/2 + 15 + pic.height/2), 0);
@@ -280,8 +280,8 @@ public class IngameScene : BaseLogic
 
 	private bool startAd(){
 		if(BaseManager<AdManager>.Instance.showAd()){
-			m_nbUntilNextAd=2;
-			m_timeUntilNextAd=60f;
+			m_nbUntilNextAd=CGlobals.ADS_NBOFLEVEL;
+			m_timeUntilNextAd=CGlobals.ADS_MAXTIME;
 			return true;
 		}else{
 			return false;
@@ -300,7 +300,7 @@ public class IngameScene : BaseLogic
 		
 		// Out-of-range world or level IDs fall back to the first level; 9 levels per world is
 		// assumed throughout.
-		if (m_worldID >= BaseManager<GameManager>.Instance.Worlds.Length || m_levelID >= 9)
+		if (m_worldID >= BaseManager<GameManager>.Instance.Worlds.Length || m_levelID >= CGlobals.MAX_LEVEL)
 		{
 			m_worldID = 0;
 			m_levelID = 0;
@@ -452,11 +452,11 @@ public class IngameScene : BaseLogic
 		}
 		else if (m_modeID == 1)
 		{
-			byte coins = BaseManager<GameManager>.Instance.Worlds[m_worldID]
+			byte timePoints = BaseManager<GameManager>.Instance.Worlds[m_worldID]
 				.getTimePointsByTime(m_levelID, BaseManager<RoomManager>.Instance.NeededTime);
 			
 			BaseManager<GameManager>.Instance.calcReward(true, true, m_worldID, m_levelID,
-			                                             coins,
+			                                             timePoints,
 			                                             out collectedCoins, out collectedItem);
 			
 			//only save highscore if it's higher
@@ -465,7 +465,7 @@ public class IngameScene : BaseLogic
 				 || BaseManager<RoomManager>.Instance.NeededTime < lastNetTime)
 				ws.setNeededTime(m_levelID, BaseManager<RoomManager>.Instance.NeededTime);
 			
-			BaseManager<AchievementManager>.Instance.addTimePoints(coins);
+			BaseManager<AchievementManager>.Instance.addTimePoints(timePoints);
 			
 			DebugRequest(true, false, m_itemChoice, m_itemUsed, collectedItem.ToString(),
 			             m_nbOfRetry,
@@ -473,7 +473,7 @@ public class IngameScene : BaseLogic
 			             lastNetTime.ToString());
 
 			BaseManager<SceneManager>.Instance.AddScene(SceneList.PopupTimeModeWin, true,
-			                                            new SceneParam("timepopup", "", new object[] { coins, m_worldID, m_levelID }));
+			                                            new SceneParam("timepopup", "", new object[] { timePoints, m_worldID, m_levelID }));
 		}
 		else if (m_modeID == 2)
 		{
@@ -512,7 +512,7 @@ public class IngameScene : BaseLogic
 		// 0 = finish run, 1= play next level, 2 = back to menu
 		// 3 = use token
 		if (answer == 0 ||
-		     (answer == 1 && m_levelID >= 9) ||
+		     (answer == 1 && m_levelID >= CGlobals.MAX_LEVEL) ||
 		     (answer == 3 && !BaseManager<InventoryManager>.Instance.UseItemFromPocket(InventoryManager.ItemList.Token)))
 		{
 			GameManager.WorldSavestate ws = BaseManager<GameManager>.Instance.getSavestate(m_worldID);
@@ -611,7 +611,7 @@ public class IngameScene : BaseLogic
 	private void openNextLevel()
 	{
 		m_levelID++;
-		if (m_levelID < 9)
+		if (m_levelID < CGlobals.MAX_LEVEL)
 		{
 			loadLevel(false);
 		}
@@ -624,8 +624,8 @@ public class IngameScene : BaseLogic
 		{
 			m_worldID++;
 			m_levelID = 0;
-			bool w2selectable = BaseManager<GameManager>.Instance.getSavestate(m_worldID).Unlocked;
-			if (w2selectable)
+			bool nextWorldUnlocked = BaseManager<GameManager>.Instance.getSavestate(m_worldID).Unlocked;
+			if (nextWorldUnlocked)
 				loadLevel(false);
 			else
 			{
@@ -651,21 +651,21 @@ public class IngameScene : BaseLogic
 		refreshUI(true);
 	}
 
-	private void refreshUI(bool b)
+	private void refreshUI(bool show)
 	{
 		bool isRoomActive = BaseManager<RoomManager>.Instance.Active;
 		for(int i = 0; i < UnpausedGOs.Length; ++i)
 		{
-			UnpausedGOs[i].SetActive(b && isRoomActive && !BaseManager<TimeManager>.Instance.IngamePause);
+			UnpausedGOs[i].SetActive(show && isRoomActive && !BaseManager<TimeManager>.Instance.IngamePause);
 		}
 		for(int i = 0; i < PausedGOs.Length; ++i)
 		{
-			PausedGOs[i].SetActive(b && isRoomActive && BaseManager<TimeManager>.Instance.IngamePause);
+			PausedGOs[i].SetActive(show && isRoomActive && BaseManager<TimeManager>.Instance.IngamePause);
 		}
 		if (m_controller != null)
-			m_controller.SetActive(b && !BaseManager<TimeManager>.Instance.IngamePause);
+			m_controller.SetActive(show && !BaseManager<TimeManager>.Instance.IngamePause);
 		if (m_controller2b != null)
-			m_controller2b.SetActive(b && !BaseManager<TimeManager>.Instance.IngamePause);
+			m_controller2b.SetActive(show && !BaseManager<TimeManager>.Instance.IngamePause);
 		for(int i = 0; i < m_allController.Length; ++i)
 		{
 			m_allController[i].isEnabled = !isCountdownActive;
@@ -674,7 +674,7 @@ public class IngameScene : BaseLogic
 		if (m_modeID == 2)
 			GOBtnRetry.isEnabled = false;
 		
-		refreshPowerups(b);
+		refreshPowerups(show);
 	}
 	
 	public void BtnRetry()
@@ -708,11 +708,11 @@ public class IngameScene : BaseLogic
 			openHighscoreModeWindow(false);
 	}
 	
-	public void refreshPowerups(bool b)
+	public void refreshPowerups(bool show)
 	{
 		for(int i = 0; i < Powerups.Length; ++i)
 		{
-			Powerups[i].gameObject.SetActive(b && BaseManager<RoomManager>.Instance.Active
+			Powerups[i].gameObject.SetActive(show && BaseManager<RoomManager>.Instance.Active
 				&& (BaseManager<InventoryManager>.Instance.getPowerupInSlot(i) != InventoryManager.ItemList._NONE
 					|| m_curActiveSlot == i));
 			// A slot with its item used up stays visible while that powerup is running.
@@ -751,7 +751,7 @@ public class IngameScene : BaseLogic
 		m_curActiveSlot = -1;
 	}
 	
-	private void DebugRequest(bool m_survived, bool usedReviveToken, string itemChoice, string itemUsed, string itemReward, int nbOfTry, string value, string hvalue)
+	private void DebugRequest(bool survived, bool usedReviveToken, string itemChoice, string itemUsed, string itemReward, int nbOfTry, string value, string hvalue)
 	{
 		Dictionary<string, string> param = new Dictionary<string, string>();
 		param.Add("did", CGlobals.GetDeviceID());
@@ -759,7 +759,7 @@ public class IngameScene : BaseLogic
 		param.Add("lid", m_levelID.ToString());
 		param.Add("mid", m_modeID.ToString());
 		// svd packs two flags: 1 = survived, 2 = revive token used, so 3 means both.
-		param.Add("svd", ((m_survived ? 1 : 0) + (usedReviveToken ? 2 : 0)).ToString());
+		param.Add("svd", ((survived ? 1 : 0) + (usedReviveToken ? 2 : 0)).ToString());
 		param.Add("itc", itemChoice);
 		param.Add("itu", itemUsed);
 		param.Add("itr", itemReward);
