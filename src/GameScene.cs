@@ -65,12 +65,12 @@ public class GameScene {
 		
 		// Applies an activation state requested before the object was found.
 		setState(isActiv);
-		setYPosition();
+		muteSceneCamera();
 		
 		return true;
 	}
 	
-	public void setYPosition() {
+	public void muteSceneCamera() {
 		Camera attCamera = _scene.GetComponentInChildren<Camera>();
 		
 		// A child camera named "Camera" is muted so it neither clears nor renders over the shared
