@@ -62,28 +62,28 @@ public class LevelListItem : MonoBehaviour
 	{
 		m_ID = id;
 	}
-	public void setWID(byte id)
+	public void setWID(byte worldID)
 	{
-		m_WID = id;
+		m_WID = worldID;
 	}
-	public void setFruits(short s)
+	public void setFruits(short fruits)
 	{
-		m_collectedFruits = s;
-	}
-
-	public void setUnlocked(bool b)
-	{
-		m_isUnlocked = b;
+		m_collectedFruits = fruits;
 	}
 
-	public void setGotClock(short s)
+	public void setUnlocked(bool unlocked)
 	{
-		m_gotTime = s;
+		m_isUnlocked = unlocked;
 	}
 
-	public void setCompleted(bool b)
+	public void setGotClock(short clock)
 	{
-		m_completed = b;
+		m_gotTime = clock;
+	}
+
+	public void setCompleted(bool completed)
+	{
+		m_completed = completed;
 	}
 
 	public void ChangeState()

@@ -25,10 +25,10 @@ public class PopupHintScene : BaseLogic
 		}
 	}
 	
-	private void setImage (string spriteid, string lblid)
+	private void setImage (string spriteName, string localizationKey)
 	{
-		SpriteTip.spriteName = spriteid;
-		LblTip.text = Localization.Get(lblid);
+		SpriteTip.spriteName = spriteName;
+		LblTip.text = Localization.Get(localizationKey);
 	}	
 	
 

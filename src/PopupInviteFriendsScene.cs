@@ -115,7 +115,7 @@ public class PopupInviteFriendsScene : BaseLogic
         }
     }
 
-    private void errorRequest(string locastring)
+    private void errorRequest(string localizationKey)
     {
         // Re-activates the popup before showing the error, so the message is visible after a
         // request.
@@ -125,7 +125,7 @@ public class PopupInviteFriendsScene : BaseLogic
         // The error hides itself after three seconds.
         BaseManager<TimeManager>.Instance.addTimedCall(hideErrorText, 3f);
 
-        ErrorText.text = Localization.Get(locastring);
+        ErrorText.text = Localization.Get(localizationKey);
         BaseManager<AudioManager>.Instance.PlaySound(AudioManager.AudioFile.SE_LaserHitWall);
     }
 

@@ -350,11 +350,11 @@ public class RoomManager : BaseManager<RoomManager>
 	}
 	
 	/// <summary>
-	/// Callback from MapLoader; b is false when loading failed, and then only the room object is removed.
+	/// Callback from MapLoader; loaded is false when loading failed, and then only the room object is removed.
 	/// </summary>
-	private void launchRoom(bool b)
+	private void launchRoom(bool loaded)
 	{
-		if (!b)
+		if (!loaded)
 		{
 			Debug.Log("MapLoader was unsuccessful :(");
 			Destroy(m_curRoomObject);
@@ -472,12 +472,12 @@ public class RoomManager : BaseManager<RoomManager>
 	/// The name suffix picks the mode: "_hm" gives symbol type 9, "_tm" a trial room, otherwise a
 	/// trailing digit gives the type clamped to 0..8.
 	/// </summary>
-	public void LoadRoom(string text, bool usedReviveToken)
+	public void LoadRoom(string roomName, bool usedReviveToken)
 	{
 		ResetRoom(usedReviveToken);
 		
 		m_active = true;
-		m_curRoom = text;
+		m_curRoom = roomName;
 		m_isTimeRoom = false;
 		m_symbolType = 0;
 		
@@ -716,24 +716,24 @@ public class RoomManager : BaseManager<RoomManager>
 		return -1;
 	}
 	
-	public void setHardMode(bool b)
+	public void setHardMode(bool hardMode)
 	{
-		m_hardMode = b;	
+		m_hardMode = hardMode;	
 	}
 	#endregion
 	
-	private void SetCollectables(byte k)
+	private void SetCollectables(byte count)
 	{
-		if (k < 0)
-			k = 0;
-		if (k>m_nbOfSymbols)
-			k = m_nbOfSymbols;
+		if (count < 0)
+			count = 0;
+		if (count>m_nbOfSymbols)
+			count = m_nbOfSymbols;
 		
-		m_collectedSymbols = k;
+		m_collectedSymbols = count;
 		CameraManager.Instance.UpdateCollectables();
 	}
 	
-	public void collectCollectable(GameObject go, bool withSoud)
+	public void collectCollectable(GameObject go, bool withSound)
 	{
 		if (go == null)
 			return;
@@ -749,7 +749,7 @@ public class RoomManager : BaseManager<RoomManager>
 			m_collectedSymbolIDs[posID] = (byte)(coll.SymbolID+1);
 		}
 		m_collectedOnes.Add(coll.SymbolID);
-		if (withSoud)
+		if (withSound)
 			AudioManager.Instance.PlaySound((AudioManager.AudioFile)Enum.Parse(typeof(AudioManager.AudioFile),"SE_Fruit"+coll.SymbolID), 1.0f);
 		
 		GameObject.Destroy(go);
