@@ -27,17 +27,17 @@ public class Activation : MonoBehaviour
 		for(int i=0; i < parent.childCount; i++) {
 			Transform child = parent.GetChild(i);
 
-			RainbowColoredText s1 = child.GetComponent<RainbowColoredText>();
-			if(s1 != null)
-				s1.enabled = status;
+			RainbowColoredText rainbowText = child.GetComponent<RainbowColoredText>();
+			if(rainbowText != null)
+				rainbowText.enabled = status;
 
-			UIButton s2 = child.GetComponent<UIButton>();
-			if(s2 != null)
-				s2.isEnabled = status;
+			UIButton button = child.GetComponent<UIButton>();
+			if(button != null)
+				button.isEnabled = status;
 
-			Collider s3 = child.GetComponent<Collider>();
-			if(s3 != null)
-				s3.enabled = status;
+			Collider childCollider = child.GetComponent<Collider>();
+			if(childCollider != null)
+				childCollider.enabled = status;
 
 			Activate(child, status);
 		}

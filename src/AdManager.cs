@@ -73,35 +73,35 @@ public class AdManager : BaseManager<AdManager> {
 			return false;
 		}
 
-		bool ret = false;
+		bool shown = false;
 
 		// Tries Unity Ads video first; the AdMob interstitial is only tried when no video was
 		// shown.
 		if(Advertisement.isSupported && Advertisement.isInitialized) {
 			if((m_curAdType == AdType.All || m_curAdType == AdType.UnityAds)) {
-				ret = showVideo();
+				shown = showVideo();
 			}
 		}
 
-		if(ret) {
+		if(shown) {
 			BaseManager<TrackingManager>.Instance.Tracking_SendEvent("System", "Ad request", "UnityAds");
 		} else {
 			if(m_adIsReady) {
 				if((m_curAdType == AdType.All || m_curAdType == AdType.AdMob)) {
 					SA_Singleton<AndroidAdMobController>.instance.ShowInterstitialAd();
 					m_adIsReady = false;
-					ret = true;
+					shown = true;
 				}
 			}
 
-			if(ret) {
+			if(shown) {
 				BaseManager<TrackingManager>.Instance.Tracking_SendEvent("System", "Ad request", "AdMob");
 			} else {
 				BaseManager<TrackingManager>.Instance.Tracking_SendEvent("System", "Ad request", "Failure");
 			}
 		}
 
-		return ret;
+		return shown;
 	}
 
 	public bool closeGameEvent() {

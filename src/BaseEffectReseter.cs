@@ -13,21 +13,21 @@ public abstract class BaseEffectReseter : MonoBehaviour
 
 	protected virtual void Start ()
 	{
-		List<BaseEffectReseter> tmp = new List<BaseEffectReseter>();
+		List<BaseEffectReseter> childReseters = new List<BaseEffectReseter>();
 		this.m_allOfThem = null;
 
 		// Only direct children are gathered; deeper ones are reached through their parent's
 		// ResetMe.
 		for (int i = 0; i < this.transform.childCount; i++)
 		{
-			BaseEffectReseter component = this.transform.GetChild(i).GetComponent<BaseEffectReseter>();
+			BaseEffectReseter childReseter = this.transform.GetChild(i).GetComponent<BaseEffectReseter>();
 
-			if (component != null)
-				tmp.Add(component);
+			if (childReseter != null)
+				childReseters.Add(childReseter);
 		}
 
-		if (tmp.Count > 0)
-			this.m_allOfThem = tmp.ToArray();
+		if (childReseters.Count > 0)
+			this.m_allOfThem = childReseters.ToArray();
 	}
 
 	public virtual void ResetMe ()

@@ -160,20 +160,20 @@ public class LevelListItem : MonoBehaviour
 		{
 			UIScrollView tScrollView = tPanel.GetComponent<UIScrollView>();
 			// Negated local position moves the scroll view so this item lands at the panel origin.
-			Vector3 v = -tPanel.cachedTransform.InverseTransformPoint(transform.position);
+			Vector3 offset = -tPanel.cachedTransform.InverseTransformPoint(transform.position);
 
 			// On a locked axis the panel's own position is kept.
 			if (!tScrollView.canMoveHorizontally)
 			{
-				v.x = 0;
+				offset.x = 0;
 			} 
 
 			if (!tScrollView.canMoveVertically)
 			{
-				v.y = 0;
+				offset.y = 0;
 			}
 
-			tScrollView.MoveRelative(v);
+			tScrollView.MoveRelative(offset);
 			// Clamps the result so the view does not scroll past its content.
 			tScrollView.RestrictWithinBounds(true);
 		}

@@ -139,7 +139,7 @@ public class PlayerMovement : MonoBehaviour {
 	private void updateInputVars() {
 		// these vars use user input to create their results; usefull for framerate indepence 
 		float x = SpeedFactor * this.Acceleration * movHori * BaseManager<TimeManager>.Instance.DeltaTime;
-		float z = SpeedFactor * this.Acceleration * movVert * BaseManager<TimeManager>.Instance.DeltaTime;
+		float y = SpeedFactor * this.Acceleration * movVert * BaseManager<TimeManager>.Instance.DeltaTime;
 
 		if(movHori == 0) {
 			// Drag is negative, so multiplying by the sign of the current speed pushes against it;
@@ -151,12 +151,12 @@ public class PlayerMovement : MonoBehaviour {
 				x = -m_Movement.x;
 		}
 		if(movVert == 0) {
-			z = SpeedFactor * Drag * Mathf.Sign(m_Movement.y) * BaseManager<TimeManager>.Instance.DeltaTime;
-			if(Mathf.Abs(z) > Mathf.Abs(m_Movement.y))
-				z = -m_Movement.y;
+			y = SpeedFactor * Drag * Mathf.Sign(m_Movement.y) * BaseManager<TimeManager>.Instance.DeltaTime;
+			if(Mathf.Abs(y) > Mathf.Abs(m_Movement.y))
+				y = -m_Movement.y;
 		}
 
-		m_Movement = new Vector2(m_Movement.x + x, m_Movement.y + z);
+		m_Movement = new Vector2(m_Movement.x + x, m_Movement.y + y);
 		// limit direction speed to make sure MaxSpeed will finally work
 		float magMove = m_Movement.magnitude;
 		// Caps the combined magnitude rather than each axis, so diagonal speed never exceeds
@@ -346,13 +346,13 @@ public class PlayerMovement : MonoBehaviour {
       BaseManager<CameraManager>.Instance.moveTo(m_lastSavePosition + new Vector2(0.5f,0.5f));
       BaseManager<PlayerManager>.Instance.hide();
       
-      GameObject go = BaseManager<EffectManager>.Instance.SpawnEffectAt(new Vector2((int)myTransform.position.x+0.5f, (int)myTransform.position.y+0.5f), 
+      GameObject craneObject = BaseManager<EffectManager>.Instance.SpawnEffectAt(new Vector2((int)myTransform.position.x+0.5f, (int)myTransform.position.y+0.5f), 
                                                         (EffectManager.EffectList) System.Enum.Parse(typeof(EffectManager.EffectList), "Char"+BaseManager<PlayerManager>.Instance.CurrentCharacterID+"_Crane"));
-      CraneEffect ce = go.GetComponent<CraneEffect>();
+      CraneEffect craneEffect = craneObject.GetComponent<CraneEffect>();
       // The 3-second fallback applies only when the spawned effect has no CraneEffect.
       float delay = 3.0f;
-      if(ce != null)
-        delay = ce.TimeForMovement;
+      if(craneEffect != null)
+        delay = craneEffect.TimeForMovement;
       // Traps stay paused until afterCrane, so nothing can kill the player while it is hidden.
       BaseManager<RoomManager>.Instance.TrapPause = true;
       BaseManager<TimeManager>.Instance.addTimedCall(BaseManager<PlayerManager>.Instance.show, delay, false);

@@ -34,8 +34,8 @@ public class PopupBuyMoneyScene : BaseLogic
             transItem.localPosition = Vector3.zero;
 
 
-		    InAppListItem sript = newItem.GetComponent<InAppListItem>();
-            sript.setValues((EInAppProduct)(0+i), BuyPackage);
+		    InAppListItem listItem = newItem.GetComponent<InAppListItem>();
+            listItem.setValues((EInAppProduct)(0+i), BuyPackage);
 
             newItem.SetActive(true);
         }

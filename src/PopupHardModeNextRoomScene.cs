@@ -35,12 +35,12 @@ public class PopupHardModeNextRoomScene : BaseLogic
         {
             // Expects exactly board type, room index, in-time flag, total score and points earned
             // this room, with those boxed types; other types throw on unboxing.
-            object[] steps = (object[])param.resObject;
-            byte boardType = (byte)steps[0];
-            byte currentRoom = (byte)steps[1];
-            bool inTime = (bool)steps[2];
-            int score = (int)steps[3];
-            int earnedPoints = (int)steps[4];
+            object[] values = (object[])param.resObject;
+            byte boardType = (byte)values[0];
+            byte currentRoom = (byte)values[1];
+            bool inTime = (bool)values[2];
+            int score = (int)values[3];
+            int earnedPoints = (int)values[4];
 
             BtnNext.SetActive(inTime);
             BtnGORevive.SetActive(!inTime);

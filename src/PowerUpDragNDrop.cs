@@ -10,11 +10,11 @@ public class PowerUpDragNDrop : UIDragDropItem
 	protected override void OnDragDropRelease(GameObject surface)
 	{
 		// A drop on a slot fills it; a drop anywhere else plays a miss sound.
-		PowerupHolderHelper tera = (surface != null) ? surface.GetComponent<PowerupHolderHelper>() : null;
+		PowerupHolderHelper holder = (surface != null) ? surface.GetComponent<PowerupHolderHelper>() : null;
 
-		if (tera != null)
+		if (holder != null)
 		{
-			tera.dropOnIt(MyListItem.getItem);
+			holder.dropOnIt(MyListItem.getItem);
 		}
 		else
 		{

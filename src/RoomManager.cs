@@ -410,7 +410,7 @@ public class RoomManager : BaseManager<RoomManager>
 		
 		Color color = getColor(m_lastCS);
 		
-		string name = getTile(m_lastCS);
+		string schemeName = getTile(m_lastCS);
 		
 		for (int y = 0; y < m_lastTilemap.height; y++)
 		{
@@ -421,8 +421,8 @@ public class RoomManager : BaseManager<RoomManager>
 		}	
 		
 		
-		int tile1 = m_lastTilemap.SpriteCollectionInst.GetSpriteIdByName("ground_"+name+"0");
-		int tile2 = m_lastTilemap.SpriteCollectionInst.GetSpriteIdByName("ground_"+name+"1");
+		int tile1 = m_lastTilemap.SpriteCollectionInst.GetSpriteIdByName("ground_"+schemeName+"0");
+		int tile2 = m_lastTilemap.SpriteCollectionInst.GetSpriteIdByName("ground_"+schemeName+"1");
 		
 		// Only cells with a ground tile (id >= 0) are repainted, so holes stay holes; tiles
 		// alternate in a checkerboard.
@@ -491,11 +491,11 @@ public class RoomManager : BaseManager<RoomManager>
 		}
 		else
 		{
-			byte symb;
+			byte lastDigit;
 			// Only the last character is parsed, so a name ending in 9 still clamps to 8.
-			if (m_curRoom.Length > 2 && byte.TryParse(m_curRoom.Substring(m_curRoom.Length-1), out symb))
+			if (m_curRoom.Length > 2 && byte.TryParse(m_curRoom.Substring(m_curRoom.Length-1), out lastDigit))
 			{
-				m_symbolType = symb;
+				m_symbolType = lastDigit;
 				if (m_symbolType < 0)
 					m_symbolType = 0;
 				if (m_symbolType > 8)
@@ -649,11 +649,11 @@ public class RoomManager : BaseManager<RoomManager>
 	{
 		if (m_cacheList == null)
 			m_cacheList = new List<ValueCache>();
-		for (int h0 = y; h0 < y+h; h0++)
+		for (int cellY = y; cellY < y+h; cellY++)
 		{
-			for (int w0 = x; w0 < x+w; w0++)
+			for (int cellX = x; cellX < x+w; cellX++)
 			{
-				internAddTrapValues(w0,h0,delay,period,period2);
+				internAddTrapValues(cellX,cellY,delay,period,period2);
 			}	
 		}	
 	}
