@@ -9,12 +9,12 @@ public abstract class BaseEffectReseter : MonoBehaviour
 	private EffectManager.EffectList m_myEffect;
 	public EffectManager.EffectList myEffect { get { return this.m_myEffect; } set { this.m_myEffect = value; } }
 
-	private BaseEffectReseter[] m_allOfThem = null;
+	private BaseEffectReseter[] m_childReseters = null;
 
 	protected virtual void Start ()
 	{
 		List<BaseEffectReseter> childReseters = new List<BaseEffectReseter>();
-		this.m_allOfThem = null;
+		this.m_childReseters = null;
 
 		// Only direct children are gathered; deeper ones are reached through their parent's
 		// ResetMe.
@@ -27,13 +27,13 @@ public abstract class BaseEffectReseter : MonoBehaviour
 		}
 
 		if (childReseters.Count > 0)
-			this.m_allOfThem = childReseters.ToArray();
+			this.m_childReseters = childReseters.ToArray();
 	}
 
 	public virtual void ResetMe ()
 	{
-		if (this.m_allOfThem != null)
-			for (int i = 0; i < this.m_allOfThem.Length; i++)
-				this.m_allOfThem[i].ResetMe();
+		if (this.m_childReseters != null)
+			for (int i = 0; i < this.m_childReseters.Length; i++)
+				this.m_childReseters[i].ResetMe();
 	}
 }

@@ -19,7 +19,7 @@ public class LevelListItem : MonoBehaviour
 	/// <summary>
 	/// The item's own sprite, tinted the same as the background.
 	/// </summary>
-	private UISprite spriteBoder;
+	private UISprite spriteBorder;
 
 	private Collider m_myCollider;
 
@@ -40,7 +40,7 @@ public class LevelListItem : MonoBehaviour
 	{
 		m_lastState = MyState;
 		m_myCollider = GetComponent<Collider>();
-		spriteBoder = GetComponent<UISprite>();
+		spriteBorder = GetComponent<UISprite>();
 		ChangeState();
 	}
 
@@ -112,7 +112,7 @@ public class LevelListItem : MonoBehaviour
 		}
 
 		spriteBackground.color = m_isUnlocked ? Color.white : new Color(0.5f, 0.5f, 0.5f);
-		spriteBoder.color = spriteBackground.color;
+		spriteBorder.color = spriteBackground.color;
 		SelectedBorder.SetActive(MyState == EMyState.Selected);
 		spriteCompleted.gameObject.SetActive(m_isUnlocked);
 		GOLock.SetActive(!m_isUnlocked);
