@@ -175,7 +175,7 @@ public class PlayerMovement : MonoBehaviour {
 			return;
 		// Wind is added each step but never stored, so it stops affecting the player as soon as
 		// the wind vector is zero.
-		Vector2 moveVec = m_Movement + (WindInfluenceFactor * BaseManager<RoomManager>.Instance.getWindVector((Vector2)myTransform.position));
+		Vector2 moveVec = m_Movement + (WindInfluenceFactor * BaseManager<RoomManager>.Instance.getWindVector(myTransform.position));
 		// A push decays with the same clamped drag as input velocity, so it fades to exactly zero
 		// and then this block is skipped.
 		if(m_ForcedMovement != Vector2.zero) {
@@ -210,7 +210,7 @@ public class PlayerMovement : MonoBehaviour {
 	private void updateCollision() {
 		if(m_hitCollisionThisFrame) {
 			m_hitCollisionThisFrame = false;
-			Vector2 position = (Vector2)myTransform.position;
+			Vector2 position = myTransform.position;
 
 			// The ray length equals the frame delta and the mask is layer bit 1, so only nearby
 			// colliders on that layer stop movement.
