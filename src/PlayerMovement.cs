@@ -212,30 +212,30 @@ public class PlayerMovement : MonoBehaviour {
 			m_hitCollisionThisFrame = false;
 			Vector2 position = myTransform.position;
 
-			// The ray length equals the frame delta and the mask is layer bit 1, so only nearby
+			// The ray length equals the frame delta and the mask is the collision bit (1), so only nearby
 			// colliders on that layer stop movement.
-			if(Physics2D.Raycast(position + m_cacheRays[ 0], m_cacheRays[ 1], BaseManager<TimeManager>.Instance.DeltaTime, 1).collider != null) {
+			if(Physics2D.Raycast(position + m_cacheRays[ 0], m_cacheRays[ 1], BaseManager<TimeManager>.Instance.DeltaTime, CGlobals.LAYER_COLLISION).collider != null) {
 				// left
 				if(m_Movement.x < 0)
 					m_Movement = new Vector2(0, m_Movement.y);
 				if(m_ForcedMovement.x < 0)
 					m_ForcedMovement = new Vector2(0, m_ForcedMovement.y);
 			}
-			if(Physics2D.Raycast(position + m_cacheRays[ 2], m_cacheRays[ 3], BaseManager<TimeManager>.Instance.DeltaTime, 1).collider != null) {
+			if(Physics2D.Raycast(position + m_cacheRays[ 2], m_cacheRays[ 3], BaseManager<TimeManager>.Instance.DeltaTime, CGlobals.LAYER_COLLISION).collider != null) {
 				// right
 				if(m_Movement.x > 0)
 					m_Movement = new Vector2(0, m_Movement.y);
 				if(m_ForcedMovement.x > 0)
 					m_ForcedMovement = new Vector2(0, m_ForcedMovement.y);
 			}
-			if(Physics2D.Raycast(position + m_cacheRays[ 4], m_cacheRays[ 5], BaseManager<TimeManager>.Instance.DeltaTime, 1).collider != null) {
+			if(Physics2D.Raycast(position + m_cacheRays[ 4], m_cacheRays[ 5], BaseManager<TimeManager>.Instance.DeltaTime, CGlobals.LAYER_COLLISION).collider != null) {
 				// down
 				if(m_Movement.y < 0)
 					m_Movement = new Vector2(m_Movement.x, 0);
 				if(m_ForcedMovement.y < 0)
 					m_ForcedMovement = new Vector2(m_ForcedMovement.x, 0);
 			}
-			if(Physics2D.Raycast(position + m_cacheRays[ 6], m_cacheRays[ 7], BaseManager<TimeManager>.Instance.DeltaTime, 1).collider != null) {
+			if(Physics2D.Raycast(position + m_cacheRays[ 6], m_cacheRays[ 7], BaseManager<TimeManager>.Instance.DeltaTime, CGlobals.LAYER_COLLISION).collider != null) {
 				// up
 				if(m_Movement.y > 0)
 					m_Movement = new Vector2(m_Movement.x, 0);

@@ -71,8 +71,8 @@ public class TrapDartProjectile : BaseEffectReseter
 			// dart's tip.
 			Vector2 tipOffset = new Vector2(this.LengthFactor * (addx ? (plusx ? 1.0f : -1.0f) : 0.0f), this.LengthFactor * (addy ? (plusy ? 1.0f : -1.0f) : 0.0f));
 			// Ray length equals this step's travel so a wall is found before the dart passes it;
-			// the mask 1 is layer 0 only.
-			RaycastHit2D hit = Physics2D.Raycast(tipOffset + (Vector2)this.m_myTransform.position, this.m_direction, this.Speed * BaseManager<TimeManager>.Instance.DeltaTime, 1);
+			// the collision mask (1) is layer 0 only.
+			RaycastHit2D hit = Physics2D.Raycast(tipOffset + (Vector2)this.m_myTransform.position, this.m_direction, this.Speed * BaseManager<TimeManager>.Instance.DeltaTime, CGlobals.LAYER_COLLISION);
 			if (hit.collider != null)
 			{
 				BaseManager<EffectManager>.Instance.SpawnEffectAt(hit.point, EffectManager.EffectList.TrapDartProjectile_Destroy);
