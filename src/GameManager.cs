@@ -145,14 +145,7 @@ public class GameManager : BaseManager<GameManager>
 		catch (Exception ex)
 		{
 			this.ResetGame();
-			CDebug.LogError(string.Concat(new string[]
-			{
-				ex.Message,
-				";",
-				ex.Source,
-				";",
-				ex.StackTrace
-			}));
+			CDebug.LogError(ex.Message + ";" + ex.Source + ";" + ex.StackTrace);
 		}
 		this.defaultUnlockingStuff();
 	}
@@ -232,13 +225,7 @@ public class GameManager : BaseManager<GameManager>
 			item = this.getRandomItem(BaseManager<GameManager>.Instance.Worlds[world].getReward(level) / 200f);
 		}
 		reward += pointsReward;
-		Debug.Log(string.Concat(new object[]
-		{
-			"REWARD: ",
-			reward,
-			"; ",
-			item.ToString()
-		}));
+		Debug.Log("REWARD: " + reward + "; " + item.ToString());
 	}
 
 	public int calcScoreModeReward(byte finishedlevel, byte world, int score)
@@ -489,21 +476,7 @@ public class GameManager : BaseManager<GameManager>
 	public void MakeGameBackup()
 	{
 		DateTime now = DateTime.Now;
-		this.SaveGame(string.Concat(new object[]
-		{
-			"profilebak_",
-			now.Year,
-			"_",
-			now.Month,
-			"_",
-			now.Day,
-			"_",
-			now.Hour,
-			"_",
-			now.Minute,
-			"_",
-			now.Second
-		}), true, true);
+		this.SaveGame("profilebak_" + now.Year + "_" + now.Month + "_" + now.Day + "_" + now.Hour + "_" + now.Minute + "_" + now.Second, true, true);
 	}
 
 	private string calcChecksum()
@@ -523,56 +496,26 @@ public class GameManager : BaseManager<GameManager>
 		string text = string.Empty;
 		this.m_couponMoney = 0;
 		this.m_couponItems.Clear();
-		string[] entries = couponText.Split(new char[]
-		{
-			';'
-		});
+		string[] entries = couponText.Split(';');
 		for (int i = 0; i < entries.Length; i++)
 		{
-			string[] entry = entries[i].Split(new char[]
-			{
-				'|'
-			});
+			string[] entry = entries[i].Split('|');
 			if (entry[0] == "m")
 			{
 				this.m_couponMoney = (int)this.m_couponMoney + int.Parse(entry[1]);
-				text = string.Concat(new object[]
-				{
-					text,
-					(text.Length <= 0) ? string.Empty : ";",
-					"m|",
-					int.Parse(entry[1])
-				});
+				text += ((text.Length <= 0) ? string.Empty : ";") + "m|" + int.Parse(entry[1]);
 			}
 			else if (entry[0] == "i")
 			{
 				InventoryManager.ItemList itemList = (InventoryManager.ItemList)int.Parse(entry[1]);
 				this.m_couponItems.Add(itemList);
-				text = string.Concat(new object[]
-				{
-					text,
-					(text.Length <= 0) ? string.Empty : ";",
-					"i|",
-					(int)itemList,
-					"::",
-					itemList.ToString()
-				});
+				text += ((text.Length <= 0) ? string.Empty : ";") + "i|" + (int)itemList + "::" + itemList.ToString();
 			}
 			else if (entry[0] == "r")
 			{
 				InventoryManager.ItemList randomItem = this.getRandomItem(int.Parse(entry[1]) / 200f);
 				this.m_couponItems.Add(randomItem);
-				text = string.Concat(new object[]
-				{
-					text,
-					(text.Length <= 0) ? string.Empty : ";",
-					"r|",
-					int.Parse(entry[1]),
-					"::",
-					(int)randomItem,
-					"-",
-					randomItem.ToString()
-				});
+				text += ((text.Length <= 0) ? string.Empty : ";") + "r|" + int.Parse(entry[1]) + "::" + (int)randomItem + "-" + randomItem.ToString();
 			}
 		}
 		return text;
