@@ -165,7 +165,7 @@ public class GameManager : BaseManager<GameManager>
 			return;
 		}
 		this.m_coinBuffer = (int)this.m_coinBuffer + value;
-		BaseManager<TimeManager>.Instance.addTimedCall(new Action(this.flushCoinBuffer), delay, true);
+		BaseManager<TimeManager>.Instance.addTimedCall(this.flushCoinBuffer, delay, true);
 	}
 
 	public bool remCoins(int value, float delay = 0f)
@@ -179,7 +179,7 @@ public class GameManager : BaseManager<GameManager>
 			return false;
 		}
 		this.m_coinBuffer = (int)this.m_coinBuffer - value;
-		BaseManager<TimeManager>.Instance.addTimedCall(new Action(this.flushCoinBuffer), delay, true);
+		BaseManager<TimeManager>.Instance.addTimedCall(this.flushCoinBuffer, delay, true);
 		return true;
 	}
 
