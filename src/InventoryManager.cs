@@ -43,15 +43,15 @@ public class InventoryManager : BaseManager<InventoryManager>
   /// <summary>
   /// With withSlots, copies sitting in slots are counted on top of the pocket amount.
   /// </summary>
-  public int getItemInPocket(ItemList list, bool withSlots)
+  public int getItemInPocket(ItemList item, bool withSlots)
   {
-    if (list == ItemList._NONE || !m_itemAmounts.ContainsKey(list))
+    if (item == ItemList._NONE || !m_itemAmounts.ContainsKey(item))
       return 0;
-    int itemInPocket = (int)m_itemAmounts[list];
+    int itemInPocket = (int)m_itemAmounts[item];
 
     if (withSlots)
       for (int i = 0; i < m_slotItem.Length; i++)
-        if (m_slotItem[i] == list)
+        if (m_slotItem[i] == item)
           itemInPocket++;
 
     return itemInPocket;
@@ -191,12 +191,12 @@ public class InventoryManager : BaseManager<InventoryManager>
       return m_slotItem[slot];
   }
 
-  private void internChangeItemAmount(ItemList il, int amount)
+  private void internChangeItemAmount(ItemList item, int amount)
   {
-    if (m_itemAmounts.ContainsKey(il))
-      m_itemAmounts[il] += amount;
+    if (m_itemAmounts.ContainsKey(item))
+      m_itemAmounts[item] += amount;
     else
-      m_itemAmounts.Add(il, amount);
+      m_itemAmounts.Add(item, amount);
   }
 
   public void reset()
